@@ -68,9 +68,32 @@ public class Arc : MonoBehaviour
 		RunScripts();
 	}
 
+	/// <summary>
+	/// Creates the parts the scene would hold and assigns each static. CameraControl.Awake reads
+	/// its Camera and Arc.MapGen, so both come first. The frame let pass at the end runs
+	/// UICommand.Start, which makes the UI camera that RunScripts needs.
+	/// </summary>
 	public virtual IEnumerator LoadScripts()
 	{
-		yield break;
+		DataCommand = gameObject.AddComponent<DataCommand>();
+		GameCommand = gameObject.AddComponent<GameCommand>();
+		MenusCommand = gameObject.AddComponent<MenusCommand>();
+		AtlasCommand = gameObject.AddComponent<AtlasCommand>();
+		AudioCommand = gameObject.AddComponent<AudioCommand>();
+		UICommand = gameObject.AddComponent<UICommand>();
+		MapGen = gameObject.AddComponent<MapGen>();
+		FogMap = gameObject.AddComponent<FogMap>();
+		MiniMap = gameObject.AddComponent<MiniMap>();
+		BuildCommand = gameObject.AddComponent<BuildCommand>();
+		EnemyBuildCommand = gameObject.AddComponent<EnemyBuildCommand>();
+		CitizenCommand = gameObject.AddComponent<CitizenCommand>();
+		TroopCommand = gameObject.AddComponent<TroopCommand>();
+		EnemyCommand = gameObject.AddComponent<EnemyCommand>();
+		ScenarioStructure = gameObject.AddComponent<ScenarioStructure>();
+		GameObject CameraObj = new GameObject("Main Camera");
+		CameraObj.AddComponent<Camera>().orthographic = true;
+		CameraControl = CameraObj.AddComponent<CameraControl>();
+		yield return null;
 	}
 
 	/// <summary>

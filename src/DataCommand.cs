@@ -139,7 +139,7 @@ public class DataCommand : MonoBehaviour {
 		}
 		Arc.MenusCommand.MenuStructure.ShowSaveLoad(prevView);
 	}
-	public object SaveFiles;
+	public FileInfo[] SaveFiles;
 	public string CurrentSave;
 	public virtual void LoadSaveFiles() {
 		if (Directory.Exists(SavePath)) {

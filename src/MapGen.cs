@@ -583,3 +583,29 @@ public class MapGen : MonoBehaviour
 
     }
 }
+
+[System.Serializable]
+public enum TerraSetType
+{
+    Open = 0,
+    Water = 1,
+    Wall = 6,
+    LeftGate = 15,
+    RightGate = 16,
+}
+
+[System.Serializable]
+public enum TroopSetType
+{
+    Open = 0,
+    Water = 1,
+    Airborne = 8,
+    Marauder = 9,
+    Land = 13,
+}
+
+[System.Serializable]
+public enum FKLayers
+{
+    Terrain = 9,
+}

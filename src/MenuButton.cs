@@ -203,6 +203,19 @@ public class MenuButton : MonoBehaviour
         TextObj.GetComponent<GUIText>().color = TextColor;
     }
 
+    // OptionInit, an arrow beside an option label; the label is kept so the arrow can change its value
+    public virtual void InitOption(string SentText, MenuButton SentParent)
+    {
+        IsOption = true;
+        OptionParent = SentParent;
+
+        // The arrow's caption replaces the type string...
+        TextObj.GetComponent<GUIText>().text = SentText;
+
+        // Position text on sprite...
+        PositionText();
+    }
+
     // PositionText into the Sprite, will work with all kinds of positions provided globals are handle after
     public virtual void PositionText()
     {

@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is global, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game through the player start and drives it as a player does.</summary>
+public static class Game
+{
+	public static string Home;
+
+	/// <summary>A new start in a home folder of its own (or the given one), on the main menu.</summary>
+	public static void Start(string home = null)
+	{
+		Engine.Reset();
+		Home = home ?? Directory.CreateTempSubdirectory("game-test-").FullName;
+		Environment.SetEnvironmentVariable("HOME", Home);
+		Program.Start();
+		Do("mouse 640 400", "frames 5");
+	}
+
+	public static void Do(params string[] commands)
+	{
+		foreach (var command in commands) Program.Execute(command, TextWriter.Null);
+	}
+
+	public static Program.Shown Find(string name) => Program.Visible().FirstOrDefault(s => s.Name == name);
+
+	public static bool Shows(string name) => Find(name) != null;
+
+	/// <summary>Clicks what shows the name (a caption or an object) and lets a frame pass.</summary>
+	public static void Click(string name, int button = 0)
+	{
+		var shown = Find(name) ?? throw new Exception(name + " is not shown");
+		Do($"mouse {shown.X} {shown.Y}", $"click {button}", "frames 1");
+	}
+
+	/// <summary>Points at a world position through the main camera.</summary>
+	public static void Point(Vector2 world)
+	{
+		Vector3 p = Arc.CameraControl.MainCam.WorldToScreenPoint(world);
+		Do($"mouse {p.x} {p.y}");
+	}
+
+	public static void ClickAt(Vector2 world, int button = 0)
+	{
+		Point(world);
+		Do($"click {button}", "frames 1");
+	}
+
+	/// <summary>New Game, Skirmish and a difficulty on a fixed map, then frames until the view settles.</summary>
+	public static void Skirmish(string difficulty = "Normal", int seed = 1234)
+	{
+		Click("NewGame");
+		Click("Skirmish");
+		Arc.MapGen.customSeed = true;
+		Arc.MapGen.mapSeed = seed;
+		Click(difficulty);
+		Do("mouse 640 400", "frames 100");
+	}
+
+	/// <summary>The cursor tile over open land for a footprint of the size, nearest the view's centre.</summary>
+	public static Vector2 OpenLand(int width, int height, int type = 4)
+	{
+		Vector2 centre = Arc.CameraControl.MainCam.transform.position;
+		for (int range = 0; range < 20; range++)
+			for (int y = -range; y <= range; y++)
+				for (int x = -range; x <= range; x++)
+				{
+					var cursor = new Vector2(Mathf.Round(centre.x) + x * 3, Mathf.Round(centre.y) + y * 3);
+					var corner = new Vector2((int)(cursor.x - width / 2f), (int)(cursor.y - height / 2f));
+					if (Arc.MapGen.CheckTileset(corner - Vector2.one * 2, new Vector2(width + 4, height + 4), type)) return cursor;
+				}
+		throw new Exception("no open land in view");
+	}
+
+	/// <summary>Starts a skirmish and places the Keep on open land.</summary>
+	public static Vector2 PlaceKeep(string difficulty = "Normal")
+	{
+		Skirmish(difficulty);
+		var keep = OpenLand(4, 4);
+		ClickAt(keep);
+		return keep;
+	}
+
+	public static string Text(string prefix) => Program.Visible().First(s => s.Kind == "text" && s.Name.StartsWith(prefix)).Name;
+}
