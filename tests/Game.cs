@@ -62,10 +62,21 @@ public static class Game
 		Do("mouse 640 400", "frames 100");
 	}
 
-	/// <summary>The cursor tile over open land for a footprint of the size, nearest the view's centre.</summary>
-	public static Vector2 OpenLand(int width, int height, int type = 4)
+	/// <summary>Builds the named building of the category at the cursor tile, with the bar's buttons.</summary>
+	public static void Build(string category, string building, Vector2 cursor)
 	{
-		Vector2 centre = Arc.CameraControl.MainCam.transform.position;
+		if (!Shows(building + " Build Sprite")) Click(category + " Build Sprite");
+		if (Arc.BuildCommand.CurrentBlueprint?.FKType != building) Click(building + " Build Sprite");
+		ClickAt(cursor);
+	}
+
+	public static FKBuild[] Buildings(string type) => Arc.BuildCommand.Buildings.Take(Arc.BuildCommand.BuildCount).Where(b => b.Placed && b.FKType == type).ToArray();
+
+	/// <summary>The cursor tile over open land for a footprint of the size, nearest the view's centre.</summary>
+	public static Vector2 OpenLand(int width, int height, int type = 4) => OpenLand(Arc.CameraControl.MainCam.transform.position, width, height, type);
+
+	public static Vector2 OpenLand(Vector2 centre, int width, int height, int type = 4)
+	{
 		for (int range = 0; range < 20; range++)
 			for (int y = -range; y <= range; y++)
 				for (int x = -range; x <= range; x++)
@@ -77,14 +88,24 @@ public static class Game
 		throw new Exception("no open land in view");
 	}
 
-	/// <summary>Starts a skirmish and places the Keep on open land.</summary>
-	public static Vector2 PlaceKeep(string difficulty = "Normal")
+	/// <summary>Moves the view to a map position, as a click on the minimap does, and lets it settle.</summary>
+	public static void View(Vector2 world)
 	{
-		Skirmish(difficulty);
+		Arc.CameraControl.newPos = world;
+		Do("frames 60");
+	}
+
+	/// <summary>Starts a skirmish and places the Keep on open land.</summary>
+	public static Vector2 PlaceKeep(string difficulty = "Normal", int seed = 1234)
+	{
+		Skirmish(difficulty, seed);
 		var keep = OpenLand(4, 4);
 		ClickAt(keep);
 		return keep;
 	}
 
-	public static string Text(string prefix) => Program.Visible().First(s => s.Kind == "text" && s.Name.StartsWith(prefix)).Name;
+	/// <summary>The text shown by the named text object.</summary>
+	public static string Text(string objectName) => Engine.Scene.First(o => o.name == objectName).GetComponent<GUIText>().text;
+
+	public static string[] Resources => new[] { "Wood", "Food", "Stone" }.Select(r => Text(r + " Resource Text")).ToArray();
 }
