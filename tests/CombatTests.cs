@@ -131,32 +131,28 @@ public class CombatTests
 	{
 		Game.Start();
 		var keep = Game.PlaceKeep();
-		int crypts = Arc.EnemyBuildCommand.BuildCount;
-		Game.Do("frames 5");
+		Game.Do("frames 400");
 		var graves = EnemyBuildings.Where(b => b.FKType == "Grave").ToArray();
 		Assert.NotEmpty(graves);
 		Assert.All(graves, g => Assert.Contains(EnemyBuildings, c => c.FKType == "Crypt" && Vector2.Distance(c.Pos, g.Pos) <= 8));
 
-		int runs = 0;
-		while (Arc.EnemyCommand.CurrentArmy == 0) { graves[0].Run(); runs++; }
+		var raider = EnemyAt(keep + new Vector2(0, 8));
+		for (int i = 0; i < 600 && !Engine.Playing.Any(s => s.clip.name == "Warning"); i++) Game.Do("frames 1");
+		Assert.Contains(Engine.Scene, o => o.name == "MapWarning" && o.tag == "Warning" && o.layer == 15);
+		for (int i = 0; i < 400 && !Engine.Playing.Any(s => s.clip.name == "FK Theme (Battle)"); i++) Game.Do("frames 1");
+		Assert.Contains(Engine.Playing, s => s.clip.name == "FK Theme (Battle)");
+
+		int army = Arc.EnemyCommand.CurrentArmy, runs = 0;
+		for (; Arc.EnemyCommand.CurrentArmy == army; runs++) graves[0].Run();
 		Assert.InRange(runs, 20, 34);
-		for (runs = 0; Arc.EnemyCommand.CurrentArmy == 1; runs++) graves[0].Run();
+		Assert.True(Vector2.Distance(Enemies.Last().Pos, graves[0].Pos) < 4);
+		for (runs = 0; Arc.EnemyCommand.CurrentArmy == army + 1; runs++) graves[0].Run();
 		Assert.InRange(runs, 15, 25);
-		Assert.True(Vector2.Distance(Enemies[0].Pos, graves[0].Pos) < 4);
 
 		Arc.EnemyCommand.AttackTimePeriod = 0;
 		Game.Do("frames 1");
-		Assert.True(Vector2.Distance(Enemies[0].Dest, keep) < 4);
+		Assert.True(Vector2.Distance(Enemies.Last().Dest, keep) < 4);
 		Assert.True(Arc.EnemyCommand.AttackTimePeriod >= 120);
-
-		Game.Do("frames 400");
-		var raider = EnemyAt(keep + new Vector2(0, 8));
-		for (int i = 0; i < 600 && !Engine.Scene.Any(o => o.name == "MapWarning"); i++) Game.Do("frames 1");
-		var warning = Engine.Scene.First(o => o.name == "MapWarning");
-		Assert.Equal("Warning", warning.tag);
-		Assert.Contains(Engine.Playing, s => s.clip.name == "Warning");
-		Game.Do("frames 10");
-		Assert.Contains(Engine.Playing, s => s.clip.name == "FK Theme (Battle)");
 		Assert.Empty(Engine.Errors);
 	}
 
