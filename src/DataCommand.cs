@@ -6,11 +6,11 @@ using UnityEngine;
 public class DataCommand : MonoBehaviour {
 	public virtual void Awake() {
 		// Windows keeps saves under ApplicationData. Other platforms use Library/Application
-		// Support under the personal folder.
+		// Support under the home folder.
 		if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor) {
 			SavePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/EvraRix Studios/Forgotten Keep/Saves/";
 		} else {
-			SavePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Library/Application Support/EvraRix Studios/Forgotten Keep/Saves/";
+			SavePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile) + "/Library/Application Support/EvraRix Studios/Forgotten Keep/Saves/";
 		}
 		// Created up front so later save writes have a folder to go into.
 		if (!Directory.Exists(this.SavePath)) {
@@ -261,10 +261,6 @@ public class DataCommand : MonoBehaviour {
 			Arc.ScenarioStructure.SelectScenario(int.Parse(t12));
 			string t13 = AllValues[11];
 			Arc.ScenarioStructure.ScenarioContinued = ((int.Parse(t13) != 1) ? 0 : 1) == 1;
-			string t14 = AllValues[13];
-			Arc.GameCommand.GameTime = float.Parse(t14);
-			string t15 = AllValues[14];
-			Arc.EnemyCommand.AttackTimePeriod = int.Parse(t15);
 			string t16 = AllValues[15];
 			Arc.GameCommand.Difficulty = int.Parse(t16);
 			// Difficulty 0 turns off both enemy spawning and enemy destruction for the scenario.
@@ -285,6 +281,11 @@ public class DataCommand : MonoBehaviour {
 				Arc.MapGen.mapSeed = int.Parse(AllValues[1]);
 			}
 			Arc.MapGen.NewMap();
+			// Read after NewMap, which resets the game time and draws a new attack time.
+			string t14 = AllValues[13];
+			Arc.GameCommand.GameTime = float.Parse(t14);
+			string t15 = AllValues[14];
+			Arc.EnemyCommand.AttackTimePeriod = int.Parse(t15);
 			string[] t18 = AllValues[2].Split('/');
 			int t19;
 			// An empty section splits to {""}, so this check skips parsing when nothing was

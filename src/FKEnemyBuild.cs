@@ -57,18 +57,25 @@ public class FKEnemyBuild
 	
 	public virtual void Init(Vector2 SentPos)
 	{
-		// SentPos is the centre; the footprint is checked from its lower-left corner, and a
-		// blocked spot removes this building entirely.
-		if(Arc.MapGen.CheckTileset(SentPos-Size/2.0f, Size, TS) == true)
+		// SentPos is the centre (a saved corner while loading); the footprint is checked from its
+		// lower-left corner, and a blocked spot removes this building entirely.
+		if(Arc.MapGen.CheckTileset(Arc.DataCommand.Loading ? SentPos : SentPos-Size/2.0f, Size, TS) == true)
 			SetInitPos((int)SentPos.x, (int)SentPos.y);
 		else
 			Arc.EnemyBuildCommand.Remove(BuildIndex);
+		// A crypt restored from a save has placed its graves already.
+		if(Arc.DataCommand.Loading && FKType == "Crypt")
+			WorkPer = 0;
 	}
 	
 	public virtual void SetInitPos(int xPos, int yPos)
 	{
-		xPos = (int)(xPos-Size.x/2.0f);
-		yPos = (int)(yPos-Size.y/2.0f);
+		// Saved positions already hold the corner, so only new buildings are centred.
+		if(!Arc.DataCommand.Loading)
+		{
+			xPos = (int)(xPos-Size.x/2.0f);
+			yPos = (int)(yPos-Size.y/2.0f);
+		}
 		
 		Pos = new Vector2(xPos, yPos);
 		GameObj.transform.position = Pos;
