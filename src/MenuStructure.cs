@@ -683,6 +683,7 @@ public partial class MenuStructure : MonoBehaviour
                 break;
 
             case "Restart":Arc.GameCommand.ChangeState(GameState.Skirmish); break;
+            case "Next":
             case "Next Mission":
                 int I = Arc.ScenarioStructure.ScenarioSelected;
                 Arc.GameCommand.ChangeState(GameState.MainMenu);
