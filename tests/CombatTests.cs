@@ -190,6 +190,7 @@ public class CombatTests
 		for (int i = 0; i < 3; i++) Game.Click("Build Troop Sub");
 		var troops = Troops;
 		for (int i = 0; i < 99; i++) troops[0].Damage(1);
+		Assert.Contains(Engine.Playing, s => s.clip.name == "Sword Clash");
 		Assert.Equal(3, Arc.TroopCommand.CurrentArmy);
 		troops[0].Damage(1);
 		troops[0].Damage(1);

@@ -46,6 +46,7 @@ public class WorkTests
 		Game.Skirmish();
 		var tree = Arc.MapGen.Trees[0];
 		for (int i = 0; i < 19; i++) tree.RunningActions();
+		Assert.Contains(Engine.Playing, s => s.clip.name == "Wood Chop");
 		Assert.Equal(2, Arc.MapGen.Tileset[(int)tree.Pos.x, (int)tree.Pos.y]);
 		tree.RunningActions();
 		Game.Do("frames 1");
