@@ -96,8 +96,8 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object
 	{
-		public int frequency { get; }
-		public int samples { get; }
+		internal int frequency { get; }
+		internal int samples { get; }
 		public float length => frequency == 0 ? 0 : samples / (float)frequency;
 
 		// Reads the sample rate and the data size from the WAV header.

@@ -154,16 +154,14 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float Seconds;
 
 		public WaitForSeconds(float seconds) { Seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour Owner;
 		readonly IEnumerator routine;
@@ -256,7 +254,7 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public bool activeInHierarchy => active && !Destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		internal bool activeInHierarchy => active && !Destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public void SetActive(bool value) => active = value;
 

@@ -67,7 +67,7 @@ public class ViewTests
 		Assert.Equal(Main.transform.position.x + halfWidth, MapX("RBox"), 0.5);
 
 		var target = new Vector2(60, 190);
-		Vector3 pixel = Arc.UICommand.UICam.WorldToScreenPoint(corner + new Vector3(target.x, target.y) / 256 * renderer.bounds.size.x);
+		Vector3 pixel = Arc.UICommand.UICam.WorldToScreenPoint(corner + (Vector3)(target / 256) * renderer.bounds.size.x);
 		Game.Do($"mouse {pixel.x} {pixel.y}", "click 0", "mouse 640 400", "frames 60");
 		Assert.Equal(target.x, Main.transform.position.x, 1);
 		Assert.Equal(target.y, Main.transform.position.y, 1);
