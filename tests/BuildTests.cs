@@ -109,10 +109,7 @@ public class BuildTests
 		var start = Game.OpenLand(9, 3);
 		Game.Click("Defense Build Sprite");
 		Game.Click("StoneWall Build Sprite");
-		Game.Point(start);
-		Game.Do("press 0");
-		Game.Point(start + new Vector2(4, 1));
-		Game.Do("frames 2", "release 0", "frames 1");
+		Game.Drag(start, start + new Vector2(4, 1));
 		var walls = Game.Buildings("StoneWall").Select(w => w.Pos).OrderBy(p => p.x).ToArray();
 		Assert.Equal(Enumerable.Range(0, 4).Select(i => start + new Vector2(i - 1, -1)).ToArray(), walls);
 		Assert.Equal("6", Game.Resources[2]);
@@ -134,10 +131,7 @@ public class BuildTests
 		var start = Game.OpenLand(9, 3);
 		Game.Click("Defense Build Sprite");
 		Game.Click("StoneWall Build Sprite");
-		Game.Point(start);
-		Game.Do("press 0");
-		Game.Point(start + new Vector2(5, 0));
-		Game.Do("frames 2", "release 0", "frames 1");
+		Game.Drag(start, start + new Vector2(5, 0));
 		Assert.Equal(5, Game.Buildings("StoneWall").Length);
 
 		Game.Click("Gate Build Sprite");

@@ -56,24 +56,23 @@ public class CombatTests
 		Game.Click("Build Troop Sub");
 		Game.Do("frames 100");
 		var troops = Troops;
-		void Drag(Vector2 from, Vector2 to) { Game.Point(from); Game.Do("press 0"); Game.Point(to); Game.Do("frames 1", "release 0"); }
 		Vector2 Around(FKTroop t, float side) => t.MovePos + new Vector2(side, side) * 0.4f;
 
-		Drag(Around(troops[0], -1), Around(troops[0], 1));
+		Game.Drag(Around(troops[0], -1), Around(troops[0], 1));
 		Assert.True(troops[0].Selected && !troops[1].Selected);
 		Assert.Equal(Color.cyan, troops[0].FKRenderer.color);
 		Game.Do("frames 20", "hold LeftShift");
-		Drag(Around(troops[1], -1), Around(troops[1], 1));
+		Game.Drag(Around(troops[1], -1), Around(troops[1], 1));
 		Game.Do("let LeftShift");
 		Assert.True(troops[0].Selected && troops[1].Selected);
 		Game.Do("frames 20");
-		Drag(Around(troops[1], -1), Around(troops[1], 1));
+		Game.Drag(Around(troops[1], -1), Around(troops[1], 1));
 		Assert.True(!troops[0].Selected && troops[1].Selected);
-		Drag(Around(troops[1], -1), Around(troops[1], 1));
+		Game.Drag(Around(troops[1], -1), Around(troops[1], 1));
 		Assert.True(troops[0].Selected && troops[1].Selected);
 
 		Game.Do("frames 20");
-		Drag(Around(troops[0], -1), Around(troops[0], 1));
+		Game.Drag(Around(troops[0], -1), Around(troops[0], 1));
 		var target = Game.OpenLand(troops[0].Pos + new Vector2(0, 10), 1, 1);
 		Game.Point(target);
 		Game.Do("click 1", "frames 1");

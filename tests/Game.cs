@@ -51,6 +51,15 @@ public static class Game
 		Do($"click {button}", "frames 1");
 	}
 
+	/// <summary>Presses the left button at one world position, moves to another and lets go.</summary>
+	public static void Drag(Vector2 from, Vector2 to)
+	{
+		Point(from);
+		Do("press 0");
+		Point(to);
+		Do("frames 2", "release 0", "frames 1");
+	}
+
 	/// <summary>New Game, Skirmish and a difficulty on a fixed map, then frames until the view settles.</summary>
 	public static void Skirmish(string difficulty = "Normal", int seed = 1234)
 	{
