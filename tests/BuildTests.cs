@@ -43,7 +43,7 @@ public class BuildTests
 	{
 		Game.Start();
 		Game.Skirmish();
-		var water = Enumerable.Range(0, 256 * 256).Select(i => new Vector2(i % 256, i / 256)).First(t => t.x > 20 && t.y > 20 && Arc.MapGen.Tileset[(int)t.x, (int)t.y] == 1);
+		var water = Game.Water();
 		Game.View(water);
 		Game.ClickAt(water);
 		Assert.False(Arc.BuildCommand.KeepPlaced);
@@ -207,7 +207,7 @@ public class BuildTests
 		var corner = Game.OpenLand(1, 3) - new Vector2(1, 2);
 		Assert.True(map.CheckTileset(corner, new Vector2(1, 3), 4));
 		Assert.False(map.CheckTileset(new Vector2(254, 100), new Vector2(3, 3), 4));
-		var water = Enumerable.Range(0, 256 * 256).Select(i => new Vector2(i % 256, i / 256)).First(t => map.Tileset[(int)t.x, (int)t.y] == 1);
+		var water = Game.Water();
 		Assert.False(map.CheckTileset(water, Vector2.one, 15));
 
 		for (int i = 0; i < 3; i++)

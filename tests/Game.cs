@@ -97,6 +97,9 @@ public static class Game
 		throw new Exception("no open land in view");
 	}
 
+	/// <summary>A water tile away from the map's lower and left edges.</summary>
+	public static Vector2 Water() => Enumerable.Range(0, 256 * 256).Select(i => new Vector2(i % 256, i / 256)).First(t => t.x > 20 && t.y > 20 && Arc.MapGen.Tileset[(int)t.x, (int)t.y] == 1);
+
 	/// <summary>Moves the view to a map position, as a click on the minimap does, and lets it settle.</summary>
 	public static void View(Vector2 world)
 	{
