@@ -51,7 +51,7 @@ namespace UnityEngine
 		{
 			Collider2D best = null;
 			int bestOrder = int.MinValue;
-			foreach (var collider in Engine.Scene.Where(o => (layerMask & (1 << o.layer)) != 0).SelectMany(o => o.Components).OfType<Collider2D>())
+			foreach (var collider in Engine.Objects.Where(o => (layerMask & (1 << o.layer)) != 0 && o.activeInHierarchy).SelectMany(o => o.Components).OfType<Collider2D>())
 			{
 				if (collider.Destroyed) continue;
 				Bounds box = collider.WorldBox;
