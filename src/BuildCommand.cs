@@ -169,7 +169,7 @@ public class BuildCommand : MonoBehaviour
 			}
 		}
 		
-		Buildings[Count] = null;
+		Buildings[BuildCount - 1] = null;
 		
 		BuildCount--;
 	}

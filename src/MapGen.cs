@@ -473,10 +473,9 @@ public class MapGen : MonoBehaviour
                             {
                                 if (Arc.BuildCommand.Buildings[ b ].FKType == "StoneWall")
                                 {
-                                    // Every matching StoneWall is removed for a left gate. For a
-                                    // right gate only those on the footprint's second row are
-                                    // removed.
-                                    if (SetType == (int)TerraSetType.LeftGate || (SetType == (int)TerraSetType.RightGate && y >= SentPos.y + 1 && y < SentPos.y + 2)) Arc.BuildCommand.Remove(Arc.BuildCommand.Buildings[ b ].BuildIndex);
+                                    // Every matching StoneWall under the gate is removed,
+                                    // whichever way the gate faces.
+                                    Arc.BuildCommand.Remove(Arc.BuildCommand.Buildings[ b ].BuildIndex);
                                 }
                                 
                             }

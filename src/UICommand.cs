@@ -396,6 +396,10 @@ public class UICommand : MonoBehaviour
 								}
 								BuildBar.CurrentWindow = hitBuild.collider.GetComponent<BuildWindow> ();
 							}
+						} else if (BuildBar.CurrentWindow) {
+							// A press on a building with no window (the Keep) closes the open one.
+							BuildBar.CurrentWindow.CloseWindow ();
+							BuildBar.CurrentWindow = null;
 						}
 						// let go
 					} else if (Input.GetMouseButtonUp (0) && BuildBar.CurrentWindow) {

@@ -167,9 +167,11 @@ public class BuildTests
 	public void ABuildingWindowOffersItsActionsAndDismantleRefundsThreeQuarters()
 	{
 		Game.Start();
-		Game.PlaceKeep();
+		var keep = Game.PlaceKeep();
 		Arc.DataCommand.AddResource(0, 100);
 		Arc.DataCommand.AddResource(2, 30);
+		Game.Build("Labour", "Woodcutter", Game.OpenLand(2, 2));
+		Game.ClickAt(Game.OpenLand(2, 2));
 		Game.Build("Defense", "Baracks", Game.OpenLand(3, 3));
 		Game.Do("click 1", "frames 1");
 		var baracks = Assert.Single(Game.Buildings("Baracks"));
@@ -180,21 +182,31 @@ public class BuildTests
 		Assert.True(Game.Shows("Build Troop\n5 Food\n1 Stone"));
 		Game.ClickAt(baracks.Pos + new Vector2(0, -8));
 		Assert.False(Game.Shows("Dismantle Sub"));
+		Game.ClickAt(baracks.Pos);
+		Game.ClickAt(keep);
+		Assert.False(Game.Shows("Dismantle Sub"));
 
-		Game.Build("Labour", "Woodcutter", Game.OpenLand(2, 2));
-		Game.Do("click 1", "frames 1");
-		var woodcutter = Assert.Single(Game.Buildings("Woodcutter"));
-		Assert.Equal(new[] { "90", "50", "20" }, Game.Resources);
-		Game.ClickAt(woodcutter.Pos);
+		var woodcutters = Game.Buildings("Woodcutter");
+		Assert.Equal(new[] { "80", "50", "20" }, Game.Resources);
+		Game.ClickAt(woodcutters[0].Pos);
 		Assert.True(Game.Shows("Dismantle Sub"));
 		Assert.False(Game.Shows("Build Troop Sub"));
 		Game.Click("Dismantle Sub");
-		Assert.Empty(Game.Buildings("Woodcutter"));
-		Assert.Equal(new[] { "98", "50", "20" }, Game.Resources);
-		Assert.Equal(0, Arc.MapGen.Tileset[(int)woodcutter.Pos.x, (int)woodcutter.Pos.y]);
+		Assert.Equal(new[] { woodcutters[1] }, Game.Buildings("Woodcutter"));
+		Assert.Equal(new[] { "88", "50", "20" }, Game.Resources);
+		Assert.Equal(0, Arc.MapGen.Tileset[(int)woodcutters[0].Pos.x, (int)woodcutters[0].Pos.y]);
 		Assert.False(Game.Shows("Dismantle Sub"));
+		Game.ClickAt(woodcutters[1].Pos);
+		Game.Click("Dismantle Sub");
+		Game.Build("Farming", "Farm", Game.OpenLand(4, 4));
+		Game.Do("click 1", "frames 1");
+		Game.ClickAt(baracks.Pos);
+		Game.Click("Dismantle Sub");
+		Assert.Empty(Game.Buildings("Baracks"));
+		Assert.Single(Game.Buildings("Farm"));
+		Assert.Equal(new[] { "109", "50", "35" }, Game.Resources);
 		Game.Do("frames 600");
-		Assert.DoesNotContain(Arc.CitizenCommand.Citizens.Take(3), c => c.Work != null);
+		Assert.DoesNotContain(Arc.CitizenCommand.Citizens.Take(3), c => c.Work?.FKType == "Woodcutter");
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -221,7 +233,7 @@ public class BuildTests
 
 		map.UpdateTileset(corner, new Vector2(1, 3), 16);
 		Assert.Equal(new[] { 16, 17, 16 }, Enumerable.Range(0, 3).Select(i => map.Tileset[(int)corner.x, (int)corner.y + i]).ToArray());
-		Assert.Equal(new[] { corner, corner + new Vector2(0, 2) }, Game.Buildings("StoneWall").Select(w => w.Pos).ToArray());
+		Assert.Empty(Game.Buildings("StoneWall"));
 	}
 
 	[Fact]
