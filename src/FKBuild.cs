@@ -361,10 +361,10 @@ public class FKBuild
 
 		Health -= SentDamage;
 
-		// The hit effect plays only when health lands exactly on a multiple of 25. For example,
-		// damage of 10 from 100 gives 90, 80, 70, and then 60, which does not show the effect
-		// until health reaches 50.
-		if (Health%25 == 0)
+		// The hit effect plays only when health lands exactly on a multiple of 25 above 0. For
+		// example, damage of 10 from 100 gives 90, 80, 70, and then 60, which does not show the
+		// effect until health reaches 50.
+		if (Health > 0 && Health%25 == 0)
 
 		{
 

@@ -475,8 +475,8 @@ public class FKCitizen
 
 		Health -= SentDamage;
 
-		// The hit effect plays only when health lands on a multiple of 10.
-		if (Health%10 == 0)
+		// The hit effect plays only when health lands on a multiple of 10 above 0.
+		if (Health > 0 && Health%10 == 0)
 
 		{
 

@@ -292,27 +292,16 @@ public class FKEnemy
 
 		}
 
-		Vector2 tempDest;
-
-		tempDest = Dest;
-
 		Dest = GetClosest(SentDest);
 
-		// The path is reset only when the target tile changes, but a new path search is requested
-		// in every case.
-		if (tempDest != Dest)
+		// The path, waypoint and start are reset on every call, as the new search starts here.
+		Pathing.Path = null;
 
-		{
+		Waypoint = 0;
 
-			Pathing.Path = null;
+		Pathing.Pos = Pos;
 
-			Waypoint = 0;
-
-			Pathing.Pos = Pos;
-
-			Pathing.Dest = Dest;
-
-		}
+		Pathing.Dest = Dest;
 
 		Pathing.FindPath = true;
 
@@ -391,7 +380,7 @@ public class FKEnemy
 
 		Health -= SentDamage;
 
-		if (Health%25 == 0)
+		if (Health > 0 && Health%25 == 0)
 
 		{
 

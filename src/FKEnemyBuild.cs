@@ -142,9 +142,9 @@ public class FKEnemyBuild
 		Arc.AudioCommand.PlayMusic("Battle");
 		Health -= SentDamage;
 		
-		// Hit effects fire only when health lands on a multiple of 25, so with 1-point hits once
-		// per 25 damage.
-		if(Health%25 == 0)
+		// Hit effects fire only when health lands on a multiple of 25 above 0, so with 1-point
+		// hits once per 25 damage.
+		if(Health > 0 && Health%25 == 0)
 		{
 			Arc.AudioCommand.PlayEffect(Pos, "Unit", "TroopHit");
 			Arc.DestroyObj(Arc.InstantiateObj((GameObject)Resources.Load("Prefabs/Particles/Buildings/BuildHit", typeof(GameObject)), Pos + Size/2.0f), 1.0f);

@@ -261,8 +261,8 @@ public class FKTroop
 		Arc.AudioCommand.PlayMusic("Battle");
 		Health -= SentDamage;
 		
-		// Hit effects fire only when health lands on a multiple of 25.
-		if(Health%25 == 0)
+		// Hit effects fire only when health lands on a multiple of 25 above 0.
+		if(Health > 0 && Health%25 == 0)
 		{
 			Arc.AudioCommand.PlayEffect(Pos, "Unit", "TroopHit");
 			Arc.DestroyObj(Arc.InstantiateObj((GameObject)Resources.Load("Prefabs/Particles/Units/BloodHit", typeof(GameObject)), MovePos + Size/2.0f), 1.0f);

@@ -141,11 +141,12 @@ public class MiniMap : MonoBehaviour
 			for (; i < length; i++)
 			{
 				// Warnings closer than 0.25 world units to the new point count as the same spot.
-				if (!(Vector2.Distance(array2[i].transform.position, vector) < 0.25f))
+				if (Vector2.Distance(array2[i].transform.position, vector) < 0.25f)
 				{
-					NewWarning(vector);
+					return;
 				}
 			}
+			NewWarning(vector);
 		}
 	}
 

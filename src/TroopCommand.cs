@@ -138,23 +138,23 @@ public class TroopCommand : MonoBehaviour {
 						
 						// Buildings are searched only when no enemy unit is within BestDist.
 						for(int ii = 0; ii < Arc.EnemyBuildCommand.BuildCount; ii++){
-							if(Vector2.Distance(Troops[i].MovePos,Arc.EnemyBuildCommand.Buildings[ii].Pos+Arc.EnemyBuildCommand.Buildings[ii].Size/2) < BestDist){
+							if(Vector2.Distance(Troops[i].MovePos,Arc.EnemyBuildCommand.Buildings[ii].Pos+(Arc.EnemyBuildCommand.Buildings[ii].Size-Vector2.one)/2) < BestDist){
 								TargetBuild = Arc.EnemyBuildCommand.Buildings[ii];
-								BestDist = Vector2.Distance(Troops[i].MovePos,Arc.EnemyBuildCommand.Buildings[ii].Pos+Arc.EnemyBuildCommand.Buildings[ii].Size/2);
+								BestDist = Vector2.Distance(Troops[i].MovePos,Arc.EnemyBuildCommand.Buildings[ii].Pos+(Arc.EnemyBuildCommand.Buildings[ii].Size-Vector2.one)/2);
 							}
 						}
 						
 						if(TargetBuild != null){
 							// The range grows by half the larger building side, measured to the
-							// building centre.
-							if(Vector2.Distance(Troops[i].MovePos,TargetBuild.Pos+TargetBuild.Size/2) < AtkRange - 1+Mathf.Max(TargetBuild.Size.x,TargetBuild.Size.y)/2){
+							// building centre as units count tiles (a 1 x 1 grave's is its tile).
+							if(Vector2.Distance(Troops[i].MovePos,TargetBuild.Pos+(TargetBuild.Size-Vector2.one)/2) < AtkRange - 1+Mathf.Max(TargetBuild.Size.x,TargetBuild.Size.y)/2){
 								Troops[i].AttackBuild(TargetBuild);
 								if(Troops[i].FKType == "Archer" && Troops[i].Dest == -Vector2.one)
-								if(!(Vector2.Distance(Troops[i].MovePos,TargetBuild.Pos+TargetBuild.Size/2) <= AtkRange - 1+Mathf.Max(TargetBuild.Size.x,TargetBuild.Size.y)/2 - 2))
+								if(!(Vector2.Distance(Troops[i].MovePos,TargetBuild.Pos+(TargetBuild.Size-Vector2.one)/2) <= AtkRange - 1+Mathf.Max(TargetBuild.Size.x,TargetBuild.Size.y)/2 - 2))
 									Troops[i].SetDest(Troops[i].MovePos);
 							}else{
 								if(Troops[i].Dest == -Vector2.one)
-									Troops[i].SetDest(TargetBuild.Pos+TargetBuild.Size/2);
+									Troops[i].SetDest(TargetBuild.Pos+(TargetBuild.Size-Vector2.one)/2);
 							}
 						}
 					}

@@ -98,6 +98,15 @@ public class CombatTests
 		Assert.Equal(0, Arc.EnemyBuildCommand.BuildCount);
 		Assert.Equal(0, Arc.MapGen.Tileset[(int)grave.Pos.x, (int)grave.Pos.y]);
 		Assert.Equal(3, Arc.TroopCommand.CurrentArmy);
+
+		var tile = Game.OpenLand(baracks.Pos + new Vector2(0, -40), 1, 2) - new Vector2(1, 0);
+		tile -= new Vector2(tile.x % 2, tile.y % 2);
+		Arc.TroopCommand.Add("Troop", null);
+		Troops.Last().SetMove(tile - new Vector2(0, 1));
+		Arc.EnemyBuildCommand.Add(tile + Vector2.one, "Grave", "Enemy");
+		Assert.Equal(tile, EnemyBuildings.Single().Pos);
+		Game.Do("frames 600");
+		Assert.Equal(0, Arc.EnemyBuildCommand.BuildCount);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -148,10 +157,17 @@ public class CombatTests
 		for (runs = 0; Arc.EnemyCommand.CurrentArmy == army + 1; runs++) graves[0].Run();
 		Assert.InRange(runs, 15, 25);
 
+		var marcher = Enemies.Last();
 		Arc.EnemyCommand.AttackTimePeriod = 0;
 		Game.Do("frames 1");
-		Assert.True(Vector2.Distance(Enemies.Last().Dest, keep) < 4);
+		Assert.True(Vector2.Distance(marcher.Dest, keep) < 4);
 		Assert.True(Arc.EnemyCommand.AttackTimePeriod >= 120);
+		Game.Do("frames 50");
+		Assert.True(marcher.Waypoint > 0);
+		Arc.EnemyCommand.AttackTimePeriod = 0;
+		Game.Do("frames 1");
+		Assert.Equal(0, marcher.Waypoint);
+		Assert.Equal(marcher.Pos, marcher.Pathing.Pos);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -191,6 +207,7 @@ public class CombatTests
 		for (int i = 0; i < 99; i++) troops[0].Damage(1);
 		Assert.Contains(Engine.Playing, s => s.clip.name == "Sword Clash");
 		Assert.Equal(3, Arc.TroopCommand.CurrentArmy);
+		Game.Do("frames 1");
 		troops[0].Damage(1);
 		troops[0].Damage(1);
 		Assert.Equal(new[] { troops[1], troops[2] }, Troops);
@@ -198,13 +215,20 @@ public class CombatTests
 
 		var enemy = EnemyAt(baracks.Pos + new Vector2(0, -30));
 		var grave = EnemyBuildings.Last();
+		Game.Do("frames 1");
 		enemy.Damage(100);
 		enemy.Damage(100);
 		Assert.Equal(0, Arc.EnemyCommand.CurrentArmy);
+		Game.Do("frames 1");
 		grave.Damage(100);
 		grave.Damage(100);
 		Assert.Equal(0, Arc.EnemyBuildCommand.BuildCount);
 		Assert.Equal(0, Arc.MapGen.Tileset[(int)grave.Pos.x, (int)grave.Pos.y]);
+		Game.Do("frames 1");
+		Arc.CitizenCommand.Citizens[0].Damage(100);
+		Game.Do("frames 1");
+		baracks.Damage(100);
+		Assert.Equal(new[] { 2, 1, 2 }, new[] { "Blood Squelch", "Goblin Death", "Building Collapse" }.Select(c => Engine.Playing.Count(s => s.clip.name == c)).ToArray());
 	}
 
 	[Fact]

@@ -71,6 +71,9 @@ public class ViewTests
 		Game.Do($"mouse {pixel.x} {pixel.y}", "click 0", "mouse 640 400", "frames 60");
 		Assert.Equal(target.x, Main.transform.position.x, 1);
 		Assert.Equal(target.y, Main.transform.position.y, 1);
+
+		foreach (var place in new[] { keep, target, keep }) Arc.MiniMap.MapWarning(place);
+		Assert.Equal(2, Engine.Scene.Count(o => o.name == "MapWarning"));
 		Assert.Empty(Engine.Errors);
 	}
 
