@@ -157,6 +157,10 @@ public class DataCommand : MonoBehaviour {
 			yield return StartCoroutine(Arc.MenusCommand.MenuStructure.ShowConfirmationWarning("OverwriteFile", "Overwrite?"));
 			if (Arc.MenusCommand.MenuStructure.UserInput == 1) {
 				System.IO.File.Delete(fileName);
+			} else {
+				// Cancel writes nothing and shows the save view again.
+				Arc.MenusCommand.MenuStructure.ShowSaveLoad(prevView);
+				yield break;
 			}
 		}
 		// Builds one '$'-separated line whose sections LoadFromFile reads by index. Every field
@@ -281,6 +285,8 @@ public class DataCommand : MonoBehaviour {
 				Arc.MapGen.mapSeed = int.Parse(AllValues[1]);
 			}
 			Arc.MapGen.NewMap();
+			// The loaded map is built, so later maps take their own seeds again.
+			Arc.MapGen.customSeed = false;
 			// Read after NewMap, which resets the game time and draws a new attack time.
 			string t14 = AllValues[13];
 			Arc.GameCommand.GameTime = float.Parse(t14);

@@ -20,8 +20,8 @@ public class GameCommand : MonoBehaviour {
     }
 
     public virtual void Update() {
-        if (CurrentState == GameState.Skirmish) {
-            // Keeps counting while Paused is set; only the state gates it.
+        if (CurrentState == GameState.Skirmish && !Paused) {
+            // Counts only while the game runs, so a pause does not bring the next attack sooner.
             GameTime += Time.deltaTime;
         }
     }

@@ -344,6 +344,8 @@ public partial class MenuStructure : MonoBehaviour
     public void ShowSaveLoad(string SentType)
     {
         CurrentView = SentType;
+        // A new view's name field takes no keys until it is clicked.
+        InputFocus = false;
 
         // Create Menu
         NewMenuParent();
@@ -351,7 +353,7 @@ public partial class MenuStructure : MonoBehaviour
         // Save / Load Description
         var SaveInfo = new GameObject("SaveInfo");
         SaveInfo.AddComponent<MenuButton>();
-        SaveInfo.GetComponent<MenuButton>().Init("Back",new Vector2(2.13f, .30f));
+        SaveInfo.GetComponent<MenuButton>().Init("Info",new Vector2(2.13f, .30f));
         SaveInfo.GetComponent<MenuButton>().InitDestcription(new Vector2(1.8f,8.3f));
         // This text object is kept so that selecting a save file can show its time and date.
         SaveInfoDescription = SaveInfo.GetComponent<MenuButton>().TextObj.GetComponent<GUIText>();
@@ -460,7 +462,7 @@ public partial class MenuStructure : MonoBehaviour
 
 
         // Create Continue
-        if (Arc.ScenarioStructure.ScenarioSelected < Arc.ScenarioStructure.ScenarioCount)
+        if (Arc.ScenarioStructure.ScenarioSelected + 1 < Arc.ScenarioStructure.ScenarioCount)
         {
             var ContinueButton = new GameObject("ContinueButton");
             ContinueButton.AddComponent<MenuButton>();
@@ -508,7 +510,7 @@ public partial class MenuStructure : MonoBehaviour
         RestartButton.GetComponent<MenuButton>().Init("Restart", new Vector2(0f, 2.45f));
 
         // Create Continue
-        if (Arc.ScenarioStructure.ScenarioSelected < Arc.ScenarioStructure.ScenarioCount)
+        if (Arc.ScenarioStructure.ScenarioSelected + 1 < Arc.ScenarioStructure.ScenarioCount)
         {
             var ContinueButton = new GameObject("ContinueButton");
             ContinueButton.AddComponent<MenuButton>();
@@ -606,9 +608,9 @@ public partial class MenuStructure : MonoBehaviour
             case "Options": ShowOptions(); break;
             case "Exit":Application.Quit(); break;
             case "Resume":
-                // Setting ScenarioContinued makes ShowWin skip the victory music if the player
-                // resumes after winning and the win screen shows again.
-                Arc.ScenarioStructure.ScenarioContinued = true;
+                // Only the win screen's Resume sets ScenarioContinued, so play goes on with no second
+                // win; the pause menu's Resume only unpauses.
+                if (CurrentView == "Win") Arc.ScenarioStructure.ScenarioContinued = true;
                 Arc.GameCommand.PauseGame(false);
                 break;
             case "Main Menu": Arc.GameCommand.ChangeState(GameState.MainMenu); break;
@@ -690,7 +692,7 @@ public partial class MenuStructure : MonoBehaviour
                 // The index was read before ChangeState, so the state change cannot alter which
                 // mission comes next. Index 0 is the skirmish (see the Skirmish case), which has
                 // no next mission. ShowScenarios also lists only indices 1 to ScenarioCount - 1.
-                if (I < Arc.ScenarioStructure.ScenarioCount && I != 0)
+                if (I + 1 < Arc.ScenarioStructure.ScenarioCount && I != 0)
                 {
                     ShowScenarios();
                     // The scenario list is rebuilt first and the next mission selected afterwards.

@@ -30,8 +30,10 @@ public class SaveTests
 		foreach (var caption in new[] { "Resume", "Save Game", "Load Game", "Main Menu" })
 			Assert.True(Game.Shows(caption), caption);
 		var positions = Arc.CitizenCommand.Citizens.Take(3).Select(c => c.MovePos).ToArray();
+		float time = Arc.GameCommand.GameTime;
 		Game.Do("frames 300");
 		Assert.Equal(positions, Arc.CitizenCommand.Citizens.Take(3).Select(c => c.MovePos).ToArray());
+		Assert.Equal(time, Arc.GameCommand.GameTime);
 
 		Game.Do("key Escape");
 		Assert.False(Arc.GameCommand.Paused || Arc.CameraControl.MouseLocked || Game.Shows("Resume"));
@@ -57,6 +59,12 @@ public class SaveTests
 		Game.Do("key Escape");
 		Game.Click("Save Game");
 		Game.Click("Enter Save Name");
+		Game.Do("type abc");
+		Game.Click("Back");
+		Game.Click("Save Game");
+		Game.Do("type zz");
+		Assert.True(Game.Shows("Enter Save Name"));
+		Game.Click("Enter Save Name");
 		Assert.True(Game.Shows(""));
 		Game.Do("type first1", "type \\b", "type \\n", "type x");
 		Assert.True(Game.Shows("first"));
@@ -68,10 +76,16 @@ public class SaveTests
 		Assert.True(Game.Find("second").Y > Game.Find("first").Y);
 		Game.Click("first");
 		Assert.Contains(Program.Visible(), s => s.Name.StartsWith("Time Saved:\n") && s.Name.Contains("\n\nDate Saved:\n"));
+		Game.Click("SaveInfo");
+		Assert.True(Game.Shows("Save"));
 
 		Arc.DataCommand.AddResource(0, 1000);
 		Game.Click("Save");
 		Assert.True(Game.Shows("Overwrite?") && Game.Shows("Yes") && Game.Shows("Cancel"));
+		Game.Click("Cancel");
+		Assert.Equal("50/50/10", File.ReadAllText(SaveFile("first")).Split('$')[4]);
+		Assert.True(Game.Shows("first") && Game.Shows("Save"));
+		Game.Click("Save");
 		Game.Click("Yes");
 		Assert.True(Game.Shows("first") && Game.Shows("second"));
 		Assert.True(Game.Find("first").Y > Game.Find("second").Y);
@@ -138,6 +152,14 @@ public class SaveTests
 		Game.Click("game");
 		Assert.Equal(saved.Split('\n')[3], Snapshot().Split('\n')[3]);
 		Assert.False(Arc.GameCommand.Paused);
+
+		Game.Do("key Escape");
+		Game.Click("Main Menu");
+		Game.Click("NewGame");
+		Game.Click("Scenarios");
+		Game.Click("Farmlands");
+		Game.Click("Play");
+		Assert.Equal(-23189, Arc.MapGen.mapSeed);
 		Assert.Empty(Engine.Errors);
 	}
 

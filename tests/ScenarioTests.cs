@@ -47,6 +47,8 @@ public class ScenarioTests
 		Game.Start();
 		Scenario("Farmlands");
 		Game.ClickAt(Game.OpenLand(4, 4));
+		Game.Do("key Escape");
+		Game.Click("Resume");
 		Arc.DataCommand.AddResource(0, 150);
 		Game.Do("frames 1");
 		Assert.Equal(new[] { "CheckboxFull", "CheckboxEmpty", "CheckboxEmpty", "CheckboxEmpty" }, new[] { "Wood", "Food", "Stone", "Citizen" }.Select(o => Check(o + "Objective")));
@@ -113,7 +115,14 @@ public class ScenarioTests
 		Game.Click("Play");
 		Game.Do("frames 100");
 		Game.ClickAt(Game.OpenLand(4, 4));
+		while (Arc.EnemyBuildCommand.BuildCount > 0) Arc.EnemyBuildCommand.Buildings[0].Damage(100);
+		Game.Do("frames 1");
+		Assert.True(Game.Shows("You won!") && Game.Shows("Resume"));
+		Assert.False(Game.Shows("Next Mission"));
+		Game.Click("Resume");
 		Game.Buildings("Keep")[0].Damage(100);
+		Assert.True(Game.Shows("Defeated"));
+		Assert.False(Game.Shows("Next"));
 		Game.Click("Main Menu");
 		Assert.Equal(GameState.MainMenu, Arc.GameCommand.CurrentState);
 		Assert.True(Game.Shows("NewGame"));
