@@ -99,6 +99,7 @@ public class CombatTests
 		Assert.Equal(0, Arc.MapGen.Tileset[(int)grave.Pos.x, (int)grave.Pos.y]);
 		Assert.Equal(3, Arc.TroopCommand.CurrentArmy);
 
+		// A troop on the tile below a grave, on even tiles, as seen in play.
 		var tile = Game.OpenLand(baracks.Pos + new Vector2(0, -40), 1, 2) - new Vector2(1, 0);
 		tile -= new Vector2(tile.x % 2, tile.y % 2);
 		Arc.TroopCommand.Add("Troop", null);
