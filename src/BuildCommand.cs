@@ -160,7 +160,7 @@ public class BuildCommand : MonoBehaviour
 		int Count=SentCount;
 		// Shifts the later entries down one place and renumbers BuildIndex so the array stays
 		// packed.
-		for(;Count<BuildCount;Count++)
+		for(;Count<BuildCount - 1;Count++)
 		{
 			if(Buildings[Count+1] != null)
 			{

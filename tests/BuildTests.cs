@@ -207,6 +207,22 @@ public class BuildTests
 		Assert.Equal(new[] { "109", "50", "35" }, Game.Resources);
 		Game.Do("frames 600");
 		Assert.DoesNotContain(Arc.CitizenCommand.Citizens.Take(3), c => c.Work?.FKType == "Woodcutter");
+
+		// Walls on the open tiles nearest the view fill the list to its 1000, then one goes.
+		var centre = (Vector2)Arc.CameraControl.MainCam.transform.position;
+		var tiles = Enumerable.Range(0, 256 * 256).Select(i => new Vector2(i % 256, i / 256)).Where(t => Arc.MapGen.Tileset[(int)t.x, (int)t.y] == 0)
+			.OrderBy(t => Vector2.Distance(t, centre)).Take(1000 - Arc.BuildCommand.BuildCount).ToArray();
+		foreach (var tile in tiles)
+		{
+			Arc.BuildCommand.Add("StoneWall", "Defense", new[] { 0, 0, 1, 0 });
+			Arc.BuildCommand.CurrentBlueprint.SetInitPos((int)tile.x + 1, (int)tile.y + 1);
+			Arc.BuildCommand.CurrentBlueprint = null;
+		}
+		Game.ClickAt(tiles[0]);
+		Game.Click("Dismantle Sub");
+		Assert.Equal(999, Arc.BuildCommand.BuildCount);
+		var gone = Assert.Single(tiles, t => Arc.MapGen.Tileset[(int)t.x, (int)t.y] == 0);
+		Assert.DoesNotContain(Game.Buildings("StoneWall"), w => w.Pos == gone);
 		Assert.Empty(Engine.Errors);
 	}
 
