@@ -78,8 +78,9 @@ public class BuildReferences : MonoBehaviour
 					}
 				}
 				
-				// If no free tree exists, Closest stays null.
+				// If no free tree exists, Closest stays null and the cycle starts again.
 				SentCitizen.ActionObj = Closest;
+				if(Closest == null) { SentCitizen.WorkTarget=0; SentCitizen.WorkStage=0; break; }
 				SentCitizen.ActionObj.Worker = true;
 				SentCitizen.Dest = SentCitizen.GetClosest(Closest.Pos);
 				
@@ -145,6 +146,7 @@ public class BuildReferences : MonoBehaviour
 				}
 				
 				SentCitizen.ActionObj = Closest;
+				if(Closest == null) { SentCitizen.WorkTarget=0; SentCitizen.WorkStage=0; break; }
 				SentCitizen.ActionObj.Worker = true;
 				SentCitizen.Dest = SentCitizen.GetClosest(Closest.Pos);
 				SentCitizen.Pathing.Path = null;

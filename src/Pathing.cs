@@ -77,6 +77,8 @@ public class Pathing{
 				}
 				if(CheckPos == Dest){
 					NewNode(CheckPos, Dest, Nodes[NodeIndex]);
+					// The path is built back from the node just placed on Dest.
+					NodeIndex = NodeCount - 1;
 					SpaceFound = true;
 					Found = true;
 					break;

@@ -36,6 +36,19 @@ public class WorkTests
 		Assert.True(after[0] > before[0] && (after[0] - before[0]) % 6 == 0, "wood " + after[0]);
 		Assert.True(after[1] > before[1] && (after[1] - before[1]) % 5 == 0, "food " + after[1]);
 		Assert.True(after[2] > before[2] && (after[2] - before[2]) % 5 == 0, "stone " + after[2]);
+
+		// The trees and rocks at work are cut and all others claimed: the workers wait, then take one freed.
+		var map = Arc.MapGen;
+		foreach (var c in Citizens.Where(c => c.ActionObj != null)) c.ActionObj.RemoveObj();
+		foreach (var obj in map.Trees.Take(map.TreeCount).Concat(map.Rocks.Take(map.RockCount))) obj.Worker = true;
+		for (int i = 0; i < 2000 && Citizens.Any(c => c.ActionObj != null); i++) Game.Do("frames 1");
+		Assert.Empty(Engine.Errors);
+		var tree = map.Trees.First(t => t.GameObj);
+		var rock = map.Rocks.First(r => r.GameObj);
+		tree.Worker = rock.Worker = false;
+		Game.Do("frames 5");
+		Assert.Contains(Citizens, c => c.Work?.FKType == "Woodcutter" && c.ActionObj == tree);
+		Assert.Contains(Citizens, c => c.Work?.FKType == "Stonecutter" && c.ActionObj == rock);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -90,8 +103,7 @@ public class WorkTests
 		map.UpdateTileset(corner + new Vector2(6, 2), new Vector2(1, 9), 6);
 		var pathing = new Pathing { Pos = corner + new Vector2(2, 6), Dest = corner + new Vector2(10, 6) };
 		Assert.True(pathing.CreatePath(7));
-		var rest = pathing.Dest - pathing.Path.Last().Pos;
-		Assert.True(rest.x == 0 || rest.y == 0 || Mathf.Abs(rest.x) == Mathf.Abs(rest.y));
+		Assert.Equal(pathing.Dest, pathing.Path.Last().Pos);
 		Assert.All(pathing.Path, n => Assert.True(map.CheckPath(7, (int)n.Pos.x, (int)n.Pos.y)));
 		Assert.Contains(pathing.Path, n => n.Pos.y < corner.y + 2 || n.Pos.y > corner.y + 10);
 
