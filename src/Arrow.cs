@@ -51,18 +51,18 @@ public class Arrow : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		ArrowTime += Time.deltaTime;
-		// ArrowTime keeps counting while paused, so the arrow jumps ahead on resume.
+		// ArrowTime counts only while the game runs.
 		if(!Arc.GameCommand.Paused)
 		{
+			ArrowTime += Time.deltaTime;
 			if(EnemyT != null && EnemyT.GameObj)
 			{
 				// Flight time is InitialDist/20 seconds, e.g. 10 units takes 0.5s; the target end
 				// tracks the enemy's moving position.
 				newPos = Vector3.Lerp(initPos, EnemyT.MovePos, ArrowTime/(InitialDist/20));
 				// Height follows sin(pi * remaining x / initial x), which is 0 at launch and
-				// impact and peaks halfway; with zero x distance this divides by zero.
-				newHeight = Mathf.Sin(Mathf.PI*(Mathf.Clamp(Mathf.Abs(transform.position.x-EnemyT.MovePos.x), 0, InitialXDist)/InitialXDist))*ArrowHeight;
+				// impact and peaks halfway; with zero x distance there is no arc.
+				newHeight = InitialXDist > 0 ? Mathf.Sin(Mathf.PI*(Mathf.Clamp(Mathf.Abs(transform.position.x-EnemyT.MovePos.x), 0, InitialXDist)/InitialXDist))*ArrowHeight : 0;
 		
 				if(Vector2.Distance(transform.position, EnemyT.MovePos) < 0.5f)
 				{
@@ -75,7 +75,7 @@ public class Arrow : MonoBehaviour
 			else if(BuildT != null && BuildT.GameObj)
 			{
 				newPos = Vector3.Lerp(initPos, BuildT.Pos, ArrowTime/(InitialDist/20));
-				newHeight = Mathf.Sin(Mathf.PI*(Mathf.Clamp(Mathf.Abs(transform.position.x-BuildT.Pos.x), 0, InitialXDist)/InitialXDist))*ArrowHeight;
+				newHeight = InitialXDist > 0 ? Mathf.Sin(Mathf.PI*(Mathf.Clamp(Mathf.Abs(transform.position.x-BuildT.Pos.x), 0, InitialXDist)/InitialXDist))*ArrowHeight : 0;
 				
 				// Buildings are hit within their larger side plus 0.5, since Pos is their corner,
 				// not their centre.

@@ -57,12 +57,15 @@ public class FogMap : MonoBehaviour
     }
 
     /// <summary>
-    /// This destroys FogParent, which takes the child chunks with it. The GetFog coroutine keeps
-    /// running, and UpdateVisibility does nothing while FogParent is gone.
+    /// This destroys FogParent, which takes the child chunks with it, and stops the GetFog
+    /// coroutine; the next Init starts it again.
     /// </summary>
     public virtual void Reset()
     {
         CancelInvoke();
+        StopAllCoroutines();
+        // Each chunk's own mesh and material copy are destroyed with it.
+        if (FogParent) for (int i = 0; i < FogChunks.Length; ++i) { Object.Destroy(FogMeshes[ i ]); Object.Destroy(((MeshRenderer)FogChunks[ i ].GetComponent(typeof(MeshRenderer))).material); }
         Object.Destroy(FogParent);
     }
 

@@ -62,6 +62,8 @@ public class MapGen : MonoBehaviour
             Rocks = null;
             RockCount = 0;
 
+            // Each chunk's own mesh and material copy are destroyed with it.
+            for (int i = 0; i < Terra.Length; ++i) { Destroy((Terra[ i ].GetComponent(typeof(MeshFilter)) as MeshFilter).mesh); Destroy(((MeshRenderer)Terra[ i ].GetComponent(typeof(MeshRenderer))).material); }
             Destroy(MapParent);
         }
     }
@@ -345,6 +347,7 @@ public class MapGen : MonoBehaviour
         if (Arc.ScenarioStructure.SpawnEnemy == Yes) // Only if enemies are wanted.
         {
             int RandomExit = 20000;
+            bool Open = false; // Whether any rocky tile was still open for a crypt.
             for (int yC = 0; yC < mapHeight / chunkSize; ++yC)
             {
                 for (int xC = 0; xC < mapWidth / chunkSize; ++xC)
@@ -356,6 +359,7 @@ public class MapGen : MonoBehaviour
                         {
                             if (Heights[ x, y ] == 4) // Only on Rocky
                             {
+                                if (Tileset[ x, y ] == (int)TerraSetType.Open) Open = true;
                                 if (Random.Range(0, RandomExit) == 0)
                                 {
                                     // Do not add too many enemies on the same location.
@@ -375,9 +379,8 @@ public class MapGen : MonoBehaviour
             }
 
             // If too few crypts were placed, it scans again until BuildCount reaches Difficulty *
-            // 2. With no open height 4 tiles, or MaxBuildings below that target, the recursion
-            // does not end.
-            if (Arc.EnemyBuildCommand.BuildCount < Arc.GameCommand.Difficulty * 2) CreateEnemy(); // Important that we get the amount we really want.
+            // 2, while an open height 4 tile and room below MaxBuildings are left.
+            if (Open && Arc.EnemyBuildCommand.BuildCount < Arc.EnemyBuildCommand.MaxBuildings && Arc.EnemyBuildCommand.BuildCount < Arc.GameCommand.Difficulty * 2) CreateEnemy(); // Important that we get the amount we really want.
         }
     }
 

@@ -114,6 +114,9 @@ public class MiniMap : MonoBehaviour
 		// Stops the repeating MapUpdate before GameObj is destroyed, so it does not run on a
 		// destroyed object.
 		CancelInvoke();
+		// The map's texture and material copy are destroyed with it.
+		UnityEngine.Object.Destroy(MapTexture);
+		if (GameObj) UnityEngine.Object.Destroy(((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).material);
 		UnityEngine.Object.Destroy(GameObj);
 	}
 

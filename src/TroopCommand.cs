@@ -182,7 +182,10 @@ public class TroopCommand : MonoBehaviour {
 			if(Input.GetMouseButtonDown(0) && !Arc.GameCommand.Paused && !Arc.UICommand.hit.collider && !Arc.BuildCommand.PlacingWall && !Arc.MiniMap.hit.collider){
 				Dragging = true;
 				SelectStartPos = Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1));
-			}else if(Input.GetMouseButton(0) && !Arc.GameCommand.Paused && Dragging == TRUE){
+			}
+			// Runs on the press's own frame too, so a click released on the next frame selects
+			// where it was made.
+			if(Input.GetMouseButton(0) && !Arc.GameCommand.Paused && Dragging == TRUE){
 				SelectEndPos = Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1));
 	
 				// Each side is at least 0.1, so a plain click still gives a bounds that can

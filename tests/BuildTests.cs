@@ -36,6 +36,14 @@ public class BuildTests
 		Assert.False(Game.Shows("Destroy Enemy"));
 		Assert.Equal(0, Crypts);
 		Assert.Empty(Engine.Errors);
+
+		// Room for fewer crypts than Easy asks for: the map is made with as many as fit.
+		Game.Start();
+		Arc.EnemyBuildCommand.MaxBuildings = 1;
+		Game.Click("NewGame");
+		Game.Click("Skirmish");
+		Game.Click("Easy");
+		Assert.Equal("Crypt", Assert.Single(Arc.EnemyBuildCommand.Buildings).FKType);
 	}
 
 	[Fact]

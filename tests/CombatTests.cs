@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +82,8 @@ public class CombatTests
 		Assert.Equal(-Vector2.one, troops[1].Dest);
 		Game.Do("frames 300");
 		Assert.Equal(target, troops[0].Pos);
+		Game.ClickAt(troops[1].MovePos);
+		Assert.True(troops[1].Selected && !troops[0].Selected);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -133,6 +137,11 @@ public class CombatTests
 		Assert.False(enemy.GameObj);
 		Assert.True(Engine.FrameCount > 700, "seven arrows of 15");
 		Assert.Equal(stand, archer.Pos);
+
+		// Straight below the grave, an arrow has no sideways distance to cover.
+		archer.SetMove(EnemyBuildings.Single().Pos - new Vector2(0.5f, 10));
+		Game.Do("frames 200");
+		Assert.DoesNotContain(Engine.Scene, o => o.GetComponent<Arrow>() != null && float.IsNaN(o.transform.position.y));
 	}
 
 	[Fact]
@@ -197,6 +206,20 @@ public class CombatTests
 		Game.Do("frames 6");
 		var target = Game.Buildings("Keep").Concat(Game.Buildings("Baracks")).OrderBy(b => Vector2.Distance(enemy.MovePos, b.Pos + b.Size / 2)).First();
 		Assert.True(Vector2.Distance(enemy.Dest, target.Pos + target.Size / 2) < 4);
+
+		// Walled in, with no path to the Keep, an enemy breaks a wall beside it.
+		enemy.Damage(100);
+		foreach (var side in new[] { -1, 0, 1 }.SelectMany(x => new[] { -1, 0, 1 }.Select(y => far.Pos + new Vector2(x, y))))
+			if (Arc.MapGen.Tileset[(int)side.x, (int)side.y] == 0 && side != far.Pos)
+			{
+				Arc.BuildCommand.Add("StoneWall", "Defense", new[] { 0, 0, 1, 0 });
+				Arc.BuildCommand.CurrentBlueprint.SetInitPos((int)side.x + 1, (int)side.y + 1);
+				Arc.BuildCommand.CurrentBlueprint = null;
+			}
+		int walls = Game.Buildings("StoneWall").Length;
+		Arc.EnemyCommand.AttackTimePeriod = 0;
+		Game.Do("frames 600");
+		Assert.True(Game.Buildings("StoneWall").Length < walls);
 	}
 
 	[Fact]
@@ -275,5 +298,13 @@ public class CombatTests
 		Arc.TroopCommand.Troops[0].SetMove(enemy.MovePos + new Vector2(0, 5));
 		Game.Do("frames 20");
 		Assert.True(enemy.FKRenderer.enabled && enemy.SRenderer.enabled);
+
+		// Each new map runs one fog scan, not one more than the map before; the stand-in holds the running coroutines.
+		Game.Do("key Escape");
+		Game.Click("Main Menu");
+		Game.Skirmish("Peaceful");
+		var running = (IEnumerable)typeof(Engine).GetField("Coroutines", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		var owner = typeof(Coroutine).GetField("Owner", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.Single(running.Cast<Coroutine>(), c => owner.GetValue(c) == (object)Arc.FogMap);
 	}
 }
