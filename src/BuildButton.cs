@@ -116,7 +116,7 @@ public class BuildButton : MonoBehaviour
 		
 		// Children are only placed while the category is open; after CloseCategory the destroyed
 		// entries test false.
-		if(ChildButtons!=null && ChildButtons[0])
+		if(ChildButtons!=null && ChildButtons.Length > 0 && ChildButtons[0])
 			SetSubPos(SentBar);
 	}
 	

@@ -203,7 +203,8 @@ public class CitizenCommand : MonoBehaviour{
 					}
 				}
 				else{
-					Remove (i);	
+					// The next citizen moves down into slot i, so i is taken again.
+					Remove (i--);	
 				}
 			}
 		}

@@ -189,6 +189,8 @@ public class DataCommand : MonoBehaviour {
 		fileContents = fileContents + this.GameResources[0] + "/" + this.GameResources[1] + "/" + this.GameResources[2] + "$";
 		i = 0;
 		while (i < Arc.BuildCommand.BuildCount) {
+			// A blueprint still held is no building yet, so it is not written.
+			if (!Arc.BuildCommand.Buildings[i].Placed) { i++; continue; }
 			fileContents = fileContents + Arc.BuildCommand.Buildings[i].Pos.x + "/" + Arc.BuildCommand.Buildings[i].Pos.y + "/";
 			fileContents = fileContents + Arc.BuildCommand.Buildings[i].FKType + "/" + Arc.BuildCommand.Buildings[i].FKCategory + "/";
 			fileContents = fileContents + Arc.BuildCommand.Buildings[i].BuildCosts[0] + "/";

@@ -619,16 +619,17 @@ public partial class MenuStructure : MonoBehaviour
             case "Load Game": ShowSaveLoad(SentType); break;
             case "Save Game": ShowSaveLoad(SentType); break;
             case "SaveFile":
-                InputFocus = false;
+                bool WasFocused = InputFocus; InputFocus = false;
                 // The previous selection's colour is divided by 0.8 (for example 0.8 back to 1.0)
                 // before the new button becomes CurrentButton. Only the previous button is
                 // restored, so exactly one button stays pressed. The if guards only that first
                 // statement, not the whole line.
                 if (CurrentButton) CurrentButton.SprRend.material.color = CurrentButton.SprRend.material.color / 0.8f; CurrentButton = SentButton; CurrentButton.ButtonPress();
                 Arc.DataCommand.CurrentSave = CurrentButton.SaveFile;
-                // Picking a file un-highlights the name field and copies the file's name into it.
-                // Save then writes over the selected file unless the text is edited again.
-                if (SaveLoadInput) { SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color = SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color / 0.8f; SaveLoadInput.text = CurrentButton.SaveFile; }
+                // Picking a file un-highlights the name field if it was focused and copies the
+                // file's name into it. Save then writes over the selected file unless the text is
+                // edited again.
+                if (SaveLoadInput) { if (WasFocused) SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color = SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color / 0.8f; SaveLoadInput.text = CurrentButton.SaveFile; }
                 // SaveDate is split on spaces, with part 0 taken as the date and part 1 as the
                 // time. A date string with no space leaves only one part, and Split[1] then
                 // throws.

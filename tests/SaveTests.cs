@@ -55,7 +55,7 @@ public class SaveTests
 	public void SaveTakesATypedNameAsksBeforeOverwritingAndListsSavesNewestFirst()
 	{
 		Game.Start();
-		Game.PlaceKeep();
+		Game.Skirmish();
 		Game.Do("key Escape");
 		Game.Click("Save Game");
 		Game.Click("Enter Save Name");
@@ -70,6 +70,7 @@ public class SaveTests
 		Assert.True(Game.Shows("first"));
 		Game.Click("Save");
 		Assert.True(File.Exists(SaveFile("first")));
+		Assert.Equal("", File.ReadAllText(SaveFile("first")).Split('$')[5]);
 		Assert.True(Game.Shows("first") && Game.Shows("Save"));
 
 		Save("second");
