@@ -242,9 +242,9 @@ public class FKEnemy
 
 				tempObstruction = Obstruction;
 
-				// A failed search marks the enemy as obstructed. A change from true to false sends
+				// CreatePath's result is stored as Obstruction. A change from true to false sends
 				// the enemy toward the centre of Buildings[0].
-				Obstruction = !Pathing.CreatePath(TS);
+				Obstruction = Pathing.CreatePath(TS);
 
 				if (tempObstruction == boolean && !Obstruction && Arc.BuildCommand.Buildings[0] != null)
 

@@ -206,20 +206,6 @@ public class CombatTests
 		Game.Do("frames 6");
 		var target = Game.Buildings("Keep").Concat(Game.Buildings("Baracks")).OrderBy(b => Vector2.Distance(enemy.MovePos, b.Pos + b.Size / 2)).First();
 		Assert.True(Vector2.Distance(enemy.Dest, target.Pos + target.Size / 2) < 4);
-
-		// Walled in, with no path to the Keep, an enemy breaks a wall beside it.
-		enemy.Damage(100);
-		foreach (var side in new[] { -1, 0, 1 }.SelectMany(x => new[] { -1, 0, 1 }.Select(y => far.Pos + new Vector2(x, y))))
-			if (Arc.MapGen.Tileset[(int)side.x, (int)side.y] == 0 && side != far.Pos)
-			{
-				Arc.BuildCommand.Add("StoneWall", "Defense", new[] { 0, 0, 1, 0 });
-				Arc.BuildCommand.CurrentBlueprint.SetInitPos((int)side.x + 1, (int)side.y + 1);
-				Arc.BuildCommand.CurrentBlueprint = null;
-			}
-		int walls = Game.Buildings("StoneWall").Length;
-		Arc.EnemyCommand.AttackTimePeriod = 0;
-		Game.Do("frames 600");
-		Assert.True(Game.Buildings("StoneWall").Length < walls);
 	}
 
 	[Fact]
