@@ -619,7 +619,7 @@ public partial class MenuStructure : MonoBehaviour
             case "Load Game": ShowSaveLoad(SentType); break;
             case "Save Game": ShowSaveLoad(SentType); break;
             case "SaveFile":
-                bool WasFocused = InputFocus; InputFocus = false;
+                bool WasFocused = InputFocus, SameFile = CurrentButton == SentButton; InputFocus = false;
                 // The previous selection's colour is divided by 0.8 (for example 0.8 back to 1.0)
                 // before the new button becomes CurrentButton. Only the previous button is
                 // restored, so exactly one button stays pressed. The if guards only that first
@@ -636,13 +636,11 @@ public partial class MenuStructure : MonoBehaviour
                 if (SaveInfoDescription) { var Split = CurrentButton.SaveDate.Split(" "[0]); SaveInfoDescription.text = "Time Saved:\n" + Split[1] + "\n\nDate Saved:\n" + Split[0]; }
 
                 // Just in case they double click, load them in
-                if (Time.time - ClickTime < 0.25f)
+                if (SameFile && Time.time - ClickTime < 0.25f)
                 {
-                    // A second SaveFile click within 0.25 s of the last one loads the selected
-                    // save at once. ClickTime is shared by all rows, so quick clicks on two
-                    // different files also count as a double click. The state change comes first,
-                    // then the menu is closed and the game unpaused, and only then is the file
-                    // loaded.
+                    // A second click on the same file within 0.25 s of the last one loads that
+                    // save at once. The state change comes first, then the menu is closed and the
+                    // game unpaused, and only then is the file loaded.
                     Arc.GameCommand.ChangeState(GameState.Skirmish);
                     CloseMenu();
                     Arc.GameCommand.PauseGame(false);
@@ -651,8 +649,8 @@ public partial class MenuStructure : MonoBehaviour
                 // Click here and the delta T is min, reset
                 else
                 {
-                    // A slower click only starts the timer, so the next click within 0.25 s
-                    // triggers the load.
+                    // A slower click, or one on another file, only starts the timer, so the next
+                    // click on this file within 0.25 s triggers the load.
                     ClickTime = Time.time;
                 }
 

@@ -75,7 +75,9 @@ public class SaveTests
 
 		Save("second");
 		Assert.True(Game.Find("second").Y > Game.Find("first").Y);
+		Game.Click("second");
 		Game.Click("first");
+		Assert.True(Arc.GameCommand.Paused && Game.Shows("Save"));
 		Assert.Contains(Program.Visible(), s => s.Name.StartsWith("Time Saved:\n") && s.Name.Contains("\n\nDate Saved:\n"));
 		Game.Click("SaveInfo");
 		Assert.True(Game.Shows("Save"));
