@@ -5,10 +5,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using UnityScript.Lang;
-
-using Boo.Lang.Runtime;
-
 /// <summary>
 /// A building on the tile map, which is created as a preview blueprint and becomes placed through
 /// SetInitPos. Health starts at 100, and the building is removed through BuildCommand when it
@@ -72,13 +68,13 @@ public class FKBuild
 
 		FKRenderer = (SpriteRenderer)GameObj.AddComponent(typeof(SpriteRenderer));
 
-		FKRenderer.sprite = (Sprite)Resources.Load(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Materials/Textures/Buildings/", FKCategory), "/"), FKType), typeof(Sprite));
+		FKRenderer.sprite = (Sprite)Resources.Load("Materials/Textures/Buildings/" + FKCategory + "/" + FKType, typeof(Sprite));
 
 		// The footprint in tiles comes from the rounded sprite bounds. This means the sprite must
 		// be loaded before this line runs.
 		Size = new Vector2(Mathf.Round(FKRenderer.bounds.size.x), Mathf.Round(FKRenderer.bounds.size.y));
 
-		Shadow = new GameObject(RuntimeServices.op_Addition(FKType, " Shadow"));
+		Shadow = new GameObject(FKType + " Shadow");
 
 		Shadow.layer = 11;
 

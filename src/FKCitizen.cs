@@ -6,10 +6,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using UnityScript.Lang;
-
-using Boo.Lang.Runtime;
-
 /// <summary>
 /// A citizen who lives in a Home building and walks to a Work building or wanders near home. Paths
 /// are computed in a coroutine driven by the FindPath flag.
@@ -423,11 +419,11 @@ public class FKCitizen
 
 		// The waypoint counts as reached within 0.9 of a tile. The last waypoint is moved onto
 		// Dest so that the walk ends exactly there.
-		if (!RuntimeServices.EqualityOperator(Pathing.Path, null) && Vector2.Distance(Pos, Pathing.Path[Waypoint].Pos) < 0.9f)
+		if (Pathing.Path != null && Vector2.Distance(Pos, Pathing.Path[Waypoint].Pos) < 0.9f)
 
 		{
 
-			if (Waypoint + 1 < Extensions.get_length(Pathing.Path))
+			if (Waypoint + 1 < Pathing.Path.Length)
 
 			{
 

@@ -6,10 +6,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using UnityScript.Lang;
-
-using Boo.Lang.Runtime;
-
 /// <summary>
 /// An enemy unit that claims its destination tile on the troop map through UpdateTroopset. It
 /// retargets Buildings[0] once its path stops being obstructed.
@@ -340,11 +336,11 @@ public class FKEnemy
 
 		Pos = SentPos;
 
-		if (!RuntimeServices.EqualityOperator(Pathing.Path, null) && Vector2.Distance(Pos, Pathing.Path[Waypoint].Pos) < 0.9f)
+		if (Pathing.Path != null && Vector2.Distance(Pos, Pathing.Path[Waypoint].Pos) < 0.9f)
 
 		{
 
-			if (Waypoint + 1 < Extensions.get_length(Pathing.Path))
+			if (Waypoint + 1 < Pathing.Path.Length)
 
 			{
 
