@@ -73,15 +73,13 @@ public class AudioCommand : MonoBehaviour
 	
 	public virtual void Update ()
 	{
-		bool AudioBool = true;
-		
 		// Match volume to other
 		PrimaryTempVolume = Mathf.Lerp(PrimaryTempVolume, PrimaryVolume, Time.deltaTime * 0.5f);
 		SecondaryTempVolume = Mathf.Lerp(SecondaryTempVolume, SecondaryVolume, Time.deltaTime * 0.5f);
 		// A cross-fade counts as done once the secondary's smoothed volume is within 0.05 of its
 		// target. Its clip and sample position then move to the primary source at the same volume,
 		// so playback continues without a jump and a new fade may start.
-		if (SecondaryMusic.isPlaying == AudioBool && !((SecondaryVolume - SecondaryTempVolume) >= 0.05f))
+		if (SecondaryMusic.isPlaying && !((SecondaryVolume - SecondaryTempVolume) >= 0.05f))
 		{
 			PrimaryVolume = SecondaryVolume;
 			SecondaryVolume = 0;

@@ -107,7 +107,6 @@ public class BuildCommand : MonoBehaviour
 
 	public void PlaceWalls ()
 	{
-		bool True = true;
 		PlacingWall = false;
 
 		// Each segment that can be placed and paid for is added, charged and fixed in place, then
@@ -119,8 +118,8 @@ public class BuildCommand : MonoBehaviour
 			{
 				if((WallBlueprints[Count].SetBlueprintPos(
 						(int)(WallBlueprints[Count].Pos.x+WallBlueprints[Count].Size.x)
-						,(int)(WallBlueprints[Count].Pos.y+WallBlueprints[Count].Size.y)) == True)
-					&& Arc.BuildCommand.CheckCosts(WallBlueprints[Count].BuildCosts,false) == True)
+						,(int)(WallBlueprints[Count].Pos.y+WallBlueprints[Count].Size.y)))
+					&& Arc.BuildCommand.CheckCosts(WallBlueprints[Count].BuildCosts,false))
 				{
 
 					Arc.BuildCommand.Add(WallBlueprints[Count].FKType,WallBlueprints[Count].FKCategory,WallBlueprints[Count].BuildCosts);
@@ -148,9 +147,7 @@ public class BuildCommand : MonoBehaviour
 	
 	public virtual void Remove(int SentCount)
 	{
-		bool True =true;
-		
-		if(Buildings[SentCount].Placed ==True)
+		if(Buildings[SentCount].Placed)
 			Buildings[SentCount].Remove();
 		
 		Destroy(Buildings[SentCount].GameObj);
@@ -190,7 +187,6 @@ public class BuildCommand : MonoBehaviour
 	public virtual bool CheckCosts(int[] SentCosts, bool SetCosts)
 	{
 		bool success=false;
-		bool True = true;
 		
 		// SentCosts needs at least as many entries as GameResources.
 		for(int Count=0;Count<Arc.DataCommand.GameResources.Length;Count++)
@@ -203,7 +199,7 @@ public class BuildCommand : MonoBehaviour
 		
 		for(int Count=0;Count<Arc.DataCommand.GameResources.Length;Count++)
 		{
-			if(SetCosts == True)
+			if(SetCosts)
 				Arc.DataCommand.AddResource(Count,-SentCosts[Count]);
 		}
 		

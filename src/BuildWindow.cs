@@ -81,7 +81,6 @@ public class BuildWindow : MonoBehaviour
     //Button Functions
     virtual public void RunAction(string SentAction)
     {
-        bool Yes = true;
         switch (SentAction)
         {
             case "Dismantle":
@@ -99,12 +98,12 @@ public class BuildWindow : MonoBehaviour
             case "Build Troop":
                     // These costs carry a fourth entry of 0, which the three-entry BuildCosts
                     // arrays in BuildSub do not have.
-                    if (Arc.BuildCommand.CheckCosts(new int[] { 0, 5, 1 , 0 }, Yes) == Yes)
+                    if (Arc.BuildCommand.CheckCosts(new int[] { 0, 5, 1 , 0 }, true))
                         Arc.TroopCommand.Add("Troop", Building);
                 break;
 
             case "Build Archer":
-                if (Arc.BuildCommand.CheckCosts(new int[] { 2, 8, 0, 0 }, Yes) == Yes)
+                if (Arc.BuildCommand.CheckCosts(new int[] { 2, 8, 0, 0 }, true))
                     Arc.TroopCommand.Add("Archer", Building);
                 break;
         }

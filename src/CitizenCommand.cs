@@ -103,16 +103,15 @@ public class CitizenCommand : MonoBehaviour{
 	public virtual void RemoveJob(FKBuild SentBuild)
 	{
 		bool FoundBuild = false;
-		bool Stop = false;
 		for (int i = 0; i < CurrentJobs; i++)
 		{
 			if (SentBuild == Jobs[i])
 				FoundBuild = true;
 			
-			if (FoundBuild == !Stop && Jobs[i+1] != null)
+			if (FoundBuild && Jobs[i+1] != null)
 				Jobs[i] = Jobs[i+1];
 			
-			else if (FoundBuild == !Stop)
+			else if (FoundBuild)
 				Jobs[i] = null;
 		}
 		if (FoundBuild)

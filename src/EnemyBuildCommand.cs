@@ -45,9 +45,8 @@ public class EnemyBuildCommand : MonoBehaviour
 
     virtual public void Remove(int SentCount)
     {
-        bool Yes = true;
         // Only a placed building gets its Remove call, but its GameObj is destroyed either way.
-        if (Buildings[SentCount].Placed == Yes)
+        if (Buildings[SentCount].Placed)
         {
             Buildings[SentCount].Remove();
         }

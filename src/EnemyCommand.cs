@@ -99,8 +99,6 @@ public class EnemyCommand : MonoBehaviour{
 	
 	public virtual void DistanceCheck()
 	{
-		bool Obstruction = true;
-			
 		if (!Arc.GameCommand.Paused)
 		{
 			//For each enemy
@@ -159,7 +157,7 @@ public class EnemyCommand : MonoBehaviour{
 						FKBuild BC = null;
 						for(int j = 0; j < Arc.BuildCommand.BuildCount; j++)
 							if (Vector2.Distance(Enemies[i].MovePos, Arc.BuildCommand.Buildings[j].Pos + Arc.BuildCommand.Buildings[j].Size/2) < ClosestTarget)
-								if (Enemies[i].Obstruction == Obstruction || Arc.BuildCommand.Buildings[j].FKType != "StoneWall")
+								if (Enemies[i].Obstruction || Arc.BuildCommand.Buildings[j].FKType != "StoneWall")
 								{
 									BC = Arc.BuildCommand.Buildings[j];
 									ClosestTarget = Vector2.Distance(Enemies[i].MovePos, Arc.BuildCommand.Buildings[j].Pos + Arc.BuildCommand.Buildings[j].Size/2);

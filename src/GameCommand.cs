@@ -59,11 +59,10 @@ public class GameCommand : MonoBehaviour {
     }
 
     public virtual void PauseGame(bool SetState) {
-        bool PAUSED = true;
         // In the main menu the request is ignored and Paused keeps its old value.
         if (CurrentState != GameState.MainMenu) {
             Paused = SetState;
-            if (Paused == PAUSED) {
+            if (Paused) {
                 Arc.CameraControl.MouseLocked = true;
                 Arc.CameraControl.KeyboardLocked = true;
                 Arc.MenusCommand.MenuStructure.ShowPause();

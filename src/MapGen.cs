@@ -343,8 +343,7 @@ public class MapGen : MonoBehaviour
     /// </summary>
     public virtual void CreateEnemy()
     {
-        bool Yes = true;
-        if (Arc.ScenarioStructure.SpawnEnemy == Yes) // Only if enemies are wanted.
+        if (Arc.ScenarioStructure.SpawnEnemy) // Only if enemies are wanted.
         {
             int RandomExit = 20000;
             bool Open = false; // Whether any rocky tile was still open for a crypt.
@@ -419,14 +418,13 @@ public class MapGen : MonoBehaviour
     /// </summary>
     public virtual bool CheckTileset(Vector2 SentPos, Vector2 SentSize, int SetType)
     {
-        bool OK = true;
         // Starts at the truncated position and runs while less than Pos + Size. So (2,3) with size
         // (2,2) covers x 2 to 3 and y 3 to 4.
         for (int y = (int)SentPos.y; y < SentPos.y + SentSize.y; ++y)
         {
             for (int x = (int)SentPos.x; x < SentPos.x + SentSize.x; ++x)
             {
-                if (ValidPos(new Vector2(x, y)) == OK)
+                if (ValidPos(new Vector2(x, y)))
                 {
                     if (Tileset[ x, y ] != 0) // Only on open Sets!
                     {
@@ -502,12 +500,11 @@ public class MapGen : MonoBehaviour
     /// </summary>
     public virtual bool CheckTroopset(Vector2 SentPos, Vector2 SentSize, int SetType)
     {
-        bool OK = true;
         for (int y = (int)SentPos.y; y < SentPos.y + SentSize.y; ++y)
         {
             for (int x = (int)SentPos.x; x < SentPos.x + SentSize.x; ++x)
             {
-                if (ValidPos(new Vector2(x, y)) == OK)
+                if (ValidPos(new Vector2(x, y)))
                 {
                     if (Troopset[ x, y ] != 0) // Only on open Sets!
                     {

@@ -560,9 +560,6 @@ public partial class MenuStructure : MonoBehaviour
     // Define functions
     public void MenuFunction(string SentType, MenuButton SentButton)
     {
-        // Temp bool
-        bool truuu = true;
-
         switch (SentType)
         {
             case "Back":
@@ -584,8 +581,8 @@ public partial class MenuStructure : MonoBehaviour
                     case "Options": Arc.DataCommand.SavePrefs(); ShowMain(); break;
                     // Paused decides where Back returns to. A save/load list opened from the pause
                     // menu goes back to it, and one opened from the main menu goes back there.
-                    case "Save Game": if (Arc.GameCommand.Paused == truuu) ShowPause(); else ShowMain(); break;
-                    case "Load Game": if (Arc.GameCommand.Paused == truuu) ShowPause(); else ShowMain(); break;
+                    case "Save Game": if (Arc.GameCommand.Paused) ShowPause(); else ShowMain(); break;
+                    case "Load Game": if (Arc.GameCommand.Paused) ShowPause(); else ShowMain(); break;
                     default: break;
                 }
                 break;
@@ -659,13 +656,13 @@ public partial class MenuStructure : MonoBehaviour
                 // With the name field still focused, Save un-highlights it first. CurrentSave was
                 // copied from the text in the previous Update, so characters typed in this same
                 // frame are not included.
-                if (InputFocus == truuu) { InputFocus = false; SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color = SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color / 0.8f; }
+                if (InputFocus) { InputFocus = false; SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color = SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color / 0.8f; }
                 StartCoroutine(Arc.DataCommand.SaveToFile(Arc.DataCommand.CurrentSave));
                 break;
             case "Load":
                 // Load ends any focused name entry before switching state, using the same order as
                 // the double-click path.
-                if (InputFocus == truuu) { InputFocus = false; SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color = SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color / 0.8f; }
+                if (InputFocus) { InputFocus = false; SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color = SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color / 0.8f; }
                 Arc.GameCommand.ChangeState(GameState.Skirmish);
                 CloseMenu();
                 Arc.GameCommand.PauseGame(false);
@@ -725,8 +722,7 @@ public partial class MenuStructure : MonoBehaviour
 
     public void Update()
     {
-        bool truuu = true;
-        if (InputFocus == truuu && SaveLoadInput)
+        if (InputFocus && SaveLoadInput)
         {
             // CurrentSave is copied before this frame's keys are applied, so it always lags the
             // visible text by one frame.

@@ -17,7 +17,6 @@ public class Pathing{
 	}
 	
 	public virtual bool CreatePath(int SetType){
-		bool TRUE = true;
 		Path = null;
 		bool Found = false;
 		bool Failed = false;
@@ -96,13 +95,13 @@ public class Pathing{
 					// The perpendicular offset comes from swapping x and y, so for NodeDir (1,0)
 					// this checks one cell up at y+1, and CheckPos_02 one cell down.
 					Vector2 CheckPos_01 = new Vector2(CheckPos.x + NodeDir.y, CheckPos.y + NodeDir.x);
-					if(Arc.MapGen.ValidPos(CheckPos_01) == TRUE) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_01.x, (int) CheckPos_01.y) || CheckPos_01 == Dest)if(!SpaceFound){
+					if(Arc.MapGen.ValidPos(CheckPos_01)) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_01.x, (int) CheckPos_01.y) || CheckPos_01 == Dest)if(!SpaceFound){
 						NewNode(CheckPos, Dest, Nodes[NodeIndex]);
 						SpaceFound = true;
 						break;
 					}
 					Vector2 CheckPos_02 = new Vector2(CheckPos.x - NodeDir.y, CheckPos.y - NodeDir.x);
-					if(Arc.MapGen.ValidPos(CheckPos_02) == TRUE) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_02.x, (int) CheckPos_02.y) || CheckPos_02 == Dest )if(!SpaceFound){
+					if(Arc.MapGen.ValidPos(CheckPos_02)) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_02.x, (int) CheckPos_02.y) || CheckPos_02 == Dest )if(!SpaceFound){
 						NewNode(CheckPos, Dest, Nodes[NodeIndex]);
 						SpaceFound = true;
 						break;
@@ -136,14 +135,14 @@ public class Pathing{
 						SubSpaceFound_01 = true; break;
 					}
 					
-					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_01.x, CheckPos_01.y + 1)) == TRUE) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_01.x, (int) CheckPos_01.y + 1) || new Vector2(CheckPos_01.x, CheckPos_01.y + 1) == Dest)if(!SubSpaceFound_01){
+					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_01.x, CheckPos_01.y + 1))) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_01.x, (int) CheckPos_01.y + 1) || new Vector2(CheckPos_01.x, CheckPos_01.y + 1) == Dest)if(!SubSpaceFound_01){
 						NewNode(CheckPos, Dest, Nodes[NodeIndex]);
 						SubSpaceFound_01 = true;
 						SpaceFound = true;
 						break;
 					}
 						
-					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_01.x, CheckPos_01.y - 1)) == TRUE) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_01.x, (int) CheckPos_01.y - 1) || new Vector2(CheckPos_01.x, CheckPos_01.y - 1) == Dest)if(!SubSpaceFound_01){
+					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_01.x, CheckPos_01.y - 1))) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_01.x, (int) CheckPos_01.y - 1) || new Vector2(CheckPos_01.x, CheckPos_01.y - 1) == Dest)if(!SubSpaceFound_01){
 						NewNode(CheckPos, Dest, Nodes[NodeIndex]);
 						SubSpaceFound_01 = true;
 						SpaceFound = true;
@@ -176,14 +175,14 @@ public class Pathing{
 						SubSpaceFound_02 = true; break;
 					}
 					
-					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_02.x + 1, CheckPos_02.y)) == TRUE) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_02.x + 1, (int) CheckPos_02.y) || new Vector2(CheckPos_02.x + 1, CheckPos_02.y) == Dest)if(!SubSpaceFound_02){
+					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_02.x + 1, CheckPos_02.y))) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_02.x + 1, (int) CheckPos_02.y) || new Vector2(CheckPos_02.x + 1, CheckPos_02.y) == Dest)if(!SubSpaceFound_02){
 						NewNode(CheckPos, Dest, Nodes[NodeIndex]);
 						SubSpaceFound_02 = true;
 						SpaceFound = true;
 						break;
 					}
 					
-					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_02.x - 1, CheckPos_02.y)) == TRUE) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_02.x - 1, (int) CheckPos_02.y) || new Vector2(CheckPos_02.x - 1, CheckPos_02.y) == Dest)if(!SubSpaceFound_02){
+					if(Arc.MapGen.ValidPos(new Vector2(CheckPos_02.x - 1, CheckPos_02.y))) if(!Arc.MapGen.CheckPath(SetType, (int) CheckPos_02.x - 1, (int) CheckPos_02.y) || new Vector2(CheckPos_02.x - 1, CheckPos_02.y) == Dest)if(!SubSpaceFound_02){
 						NewNode(CheckPos, Dest, Nodes[NodeIndex]);
 						SubSpaceFound_02 = true;
 						SpaceFound = true;
@@ -217,7 +216,7 @@ public class Pathing{
 			
 		}
 		
-		if(Found == TRUE){
+		if(Found){
 			// Walks parent links from the goal node and fills ReversePath from the end, so the
 			// path comes out in start-to-goal order.
 			PathNode[] ReversePath = new PathNode[MaxNodes];
@@ -258,7 +257,6 @@ public class Pathing{
 	/// heading is not tried again. When no heading is left it sets Checked and returns (0,0).
 	/// </summary>
 	public virtual Vector2 GetNodeDir(int SetType, PathNode SentNode,Vector2 SentDest){
-		bool TRUE = true;
 		Vector2 NodeDir = new Vector2(0,0);
 		
 		if(SentNode.NodeParent != null){
@@ -278,7 +276,7 @@ public class Pathing{
 					if(!ChosenDir) if(!SentNode.CheckDir(new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x, 1))){
 						// A diagonal is taken only if the side cell is blocked, the diagonal cell
 						// is on the map and holds no node yet.
-						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x, SentNode.Pos.y + 1)) == TRUE) if(Arc.MapGen.ValidPos(SentNode.Pos + new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x, 1)) == TRUE)if(OpenNodes[(int)(SentNode.Pos.x + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y + 1] == null) if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x, (int) SentNode.Pos.y + 1)){
+						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x, SentNode.Pos.y + 1))) if(Arc.MapGen.ValidPos(SentNode.Pos + new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x, 1)))if(OpenNodes[(int)(SentNode.Pos.x + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y + 1] == null) if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x, (int) SentNode.Pos.y + 1)){
 							NodeDir = new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x, 1);
 							ChosenDir = true;
 						}
@@ -288,7 +286,7 @@ public class Pathing{
 					}
 					
 					if(!ChosenDir) if(!SentNode.CheckDir(new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x,-1))){
-						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x, SentNode.Pos.y - 1)) == TRUE) if(Arc.MapGen.ValidPos(SentNode.Pos + new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x, -1)) == TRUE)if(OpenNodes[(int)(SentNode.Pos.x + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y - 1] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x, (int) SentNode.Pos.y - 1)){
+						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x, SentNode.Pos.y - 1))) if(Arc.MapGen.ValidPos(SentNode.Pos + new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x, -1)))if(OpenNodes[(int)(SentNode.Pos.x + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y - 1] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x, (int) SentNode.Pos.y - 1)){
 							NodeDir = new Vector2((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x, -1);
 							ChosenDir = true;
 						}
@@ -301,7 +299,7 @@ public class Pathing{
 				}else{
 					
 					if(!ChosenDir) if(!SentNode.CheckDir(new Vector2(1, (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))){
-						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + 1, SentNode.Pos.y)) == TRUE) if(Arc.MapGen.ValidPos(SentNode.Pos + new Vector2(1, (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)) == TRUE)if(OpenNodes[(int)SentNode.Pos.x + 1,(int)(SentNode.Pos.y + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x + 1,(int) SentNode.Pos.y)){
+						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + 1, SentNode.Pos.y))) if(Arc.MapGen.ValidPos(SentNode.Pos + new Vector2(1, (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)))if(OpenNodes[(int)SentNode.Pos.x + 1,(int)(SentNode.Pos.y + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x + 1,(int) SentNode.Pos.y)){
 							NodeDir = new Vector2(1, (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y);
 							ChosenDir = true;
 						}
@@ -309,7 +307,7 @@ public class Pathing{
 					}
 					
 					if(!ChosenDir) if(!SentNode.CheckDir(new Vector2(-1, (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))){
-						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x - 1, SentNode.Pos.y)) == TRUE) if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x - 1, (SentNode.Pos.y + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))) == TRUE)if(OpenNodes[(int)SentNode.Pos.x - 1,(int)(SentNode.Pos.y + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x - 1, (int) SentNode.Pos.y)){
+						if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x - 1, SentNode.Pos.y))) if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x - 1, (SentNode.Pos.y + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))))if(OpenNodes[(int)SentNode.Pos.x - 1,(int)(SentNode.Pos.y + (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x - 1, (int) SentNode.Pos.y)){
 							NodeDir = new Vector2(-1, (SentNode.Pos - SentNode.NodeParent.Pos).normalized.y);
 							ChosenDir = true;
 						}
@@ -345,7 +343,7 @@ public class Pathing{
 				// The mirrored diagonals are tried only when the cell beside the node on that axis
 				// is blocked.
 				if(!ChosenDir) if(!SentNode.CheckDir(new Vector2(Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)))){
-					if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), SentNode.Pos.y)) == TRUE) if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), SentNode.Pos.y + Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))) == TRUE)if(OpenNodes[(int)SentNode.Pos.x + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y + (int)Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null) if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), (int) SentNode.Pos.y)){
+					if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), SentNode.Pos.y))) if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), SentNode.Pos.y + Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))))if(OpenNodes[(int)SentNode.Pos.x + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y + (int)Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null) if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), (int) SentNode.Pos.y)){
 						NodeDir = new Vector2(Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.y));
 						ChosenDir = true;
 					}
@@ -353,7 +351,7 @@ public class Pathing{
 				}
 				
 				if(!ChosenDir) if(!SentNode.CheckDir(new Vector2(Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)))){
-					if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + 0, SentNode.Pos.y + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))) == TRUE) if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), SentNode.Pos.y + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))) == TRUE) if(OpenNodes[(int)SentNode.Pos.x + (int)Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x, (int) SentNode.Pos.y + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))){
+					if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + 0, SentNode.Pos.y + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)))) if(Arc.MapGen.ValidPos(new Vector2(SentNode.Pos.x + Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), SentNode.Pos.y + Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)))) if(OpenNodes[(int)SentNode.Pos.x + (int)Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x),(int)SentNode.Pos.y + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y)] == null)if(!Arc.MapGen.CheckPath(SetType, (int) SentNode.Pos.x, (int) SentNode.Pos.y + (int)Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y))){
 						NodeDir = new Vector2(Mathf.Round((SentNode.Pos - SentNode.NodeParent.Pos).normalized.x), Mathf.Round(-(SentNode.Pos - SentNode.NodeParent.Pos).normalized.y));
 						ChosenDir = true;
 					}
@@ -378,7 +376,7 @@ public class Pathing{
 					
 						Vector2 CheckPoss = SentNode.Pos + new Vector2(x, y);
 						
-						if(Arc.MapGen.ValidPos(CheckPoss) == TRUE) if(OpenNodes[(int)CheckPoss.x,(int)CheckPoss.y] == null) if(Arc.MapGen.CheckPath(SetType, (int) CheckPoss.x, (int) CheckPoss.y) == TRUE) if(Vector2.Distance(CheckPoss, SentDest) < LowestWeight || LowestWeight < 0) if(!SentNode.CheckDir(new Vector2(x, y))){
+						if(Arc.MapGen.ValidPos(CheckPoss)) if(OpenNodes[(int)CheckPoss.x,(int)CheckPoss.y] == null) if(Arc.MapGen.CheckPath(SetType, (int) CheckPoss.x, (int) CheckPoss.y)) if(Vector2.Distance(CheckPoss, SentDest) < LowestWeight || LowestWeight < 0) if(!SentNode.CheckDir(new Vector2(x, y))){
 							LowestWeight = Vector2.Distance(CheckPoss, SentDest);
 							NodeDir = new Vector2(x, y);
 						}
