@@ -125,25 +125,17 @@ public class FKBuild
 		// until the building is placed.
 		Shadow.transform.localScale = new Vector3(FKRenderer.bounds.size.x, FKRenderer.bounds.extents.y, 1f);
 
-		string[] actions;
-
 		Vector3 shadowPos = Shadow.transform.localPosition;
 
-		float shadowX = Shadow.transform.localPosition.x + FKRenderer.bounds.extents.x;
+		shadowPos.x += FKRenderer.bounds.extents.x;
 
-		Vector3 vector;
-
-		shadowPos.x = shadowX;
-
-		vector = shadowPos;
-
-		Shadow.transform.localPosition = vector;
+		Shadow.transform.localPosition = shadowPos;
 
 		Shadow.SetActive(false);
 
 		GameObj.AddComponent(typeof(BoxCollider2D));
 
-		actions = new string[] {  "Dismantle"  };
+		string[] actions = new string[] {  "Dismantle"  };
 
 		if (SentType == "Baracks")
 
@@ -184,29 +176,13 @@ public class FKBuild
 
 	{
 
-		bool boolean;
-
-		boolean = true;
-
-		bool boolean2;
-
-		boolean2 = false;
-
 		xPos = (int)(xPos - Size.x/2);
 
 		yPos = (int)(yPos - Size.y/2);
 
 		Pos = new Vector2(xPos, yPos);
 
-		Vector3 vector;
-
-		vector = Pos;
-
-		Vector3 vector2;
-
-		vector2 = vector;
-
-		GameObj.transform.position = vector2;
+		GameObj.transform.position = Pos;
 
 		FKRenderer.sortingOrder = -yPos;
 
@@ -222,15 +198,11 @@ public class FKBuild
 		// after any adjustment to the sprite's order.
 		SRenderer.sortingOrder = FKRenderer.sortingOrder - 1;
 
-		bool canBuild;
+		bool canBuild = Arc.MapGen.CheckTileset(Pos, Size, TS);
 
-		canBuild = Arc.MapGen.CheckTileset(Pos, Size, TS);
+		bool fundsGood = Arc.BuildCommand.CheckCosts(BuildCosts, false);
 
-		bool fundsGood;
-
-		fundsGood = Arc.BuildCommand.CheckCosts(BuildCosts, boolean2);
-
-		if (canBuild == boolean && fundsGood == boolean)
+		if (canBuild && fundsGood)
 
 		{
 
@@ -246,9 +218,7 @@ public class FKBuild
 
 		}
 
-		// When both checks agree, the result is their shared value. When they differ, the result
-		// is false. So the method returns true only if both checks pass.
-		return canBuild != fundsGood ? boolean2 : canBuild;
+		return canBuild && fundsGood;
 
 	}
 
@@ -272,15 +242,7 @@ public class FKBuild
 
 		Pos = new Vector2(xPos, yPos);
 
-		Vector3 vector;
-
-		vector = Pos;
-
-		Vector3 vector2;
-
-		vector2 = vector;
-
-		GameObj.transform.position = vector2;
+		GameObj.transform.position = Pos;
 
 		FKRenderer.sortingOrder = -yPos;
 

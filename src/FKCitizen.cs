@@ -98,17 +98,11 @@ public class FKCitizen
 		// by half the width.
 		Shadow.transform.localScale = new Vector3(FKRenderer.bounds.size.x, FKRenderer.bounds.extents.x, 1f);
 
-		Vector3 vector;
-
 		Vector3 shadowPos = Shadow.transform.localPosition;
 
-		float shadowX = Shadow.transform.localPosition.x + FKRenderer.bounds.extents.x;
+		shadowPos.x += FKRenderer.bounds.extents.x;
 
-		shadowPos.x = shadowX;
-
-		vector = shadowPos;
-
-		Shadow.transform.localPosition = vector;
+		Shadow.transform.localPosition = shadowPos;
 
 		TS = 7;
 
@@ -140,11 +134,7 @@ public class FKCitizen
 
 	{
 
-		string fKType;
-
-		fKType = SentWork.FKType;
-
-		if (fKType == "Woodcutter")
+		if (SentWork.FKType == "Woodcutter")
 
 		{
 
@@ -152,7 +142,7 @@ public class FKCitizen
 
 		}
 
-		else if (fKType == "Stonecutter")
+		else if (SentWork.FKType == "Stonecutter")
 
 		{
 
@@ -160,7 +150,7 @@ public class FKCitizen
 
 		}
 
-		else if (fKType == "Farm")
+		else if (SentWork.FKType == "Farm")
 
 		{
 
@@ -199,15 +189,11 @@ public class FKCitizen
 
 	{
 
-		int range;
+		int range = 0;
 
-		range = 0;
+		Vector2 closest = SentTarget;
 
-		Vector2 closest;
-
-		closest = SentTarget;
-
-		for (; ; )
+		while (true)
 
 		{
 
@@ -215,7 +201,7 @@ public class FKCitizen
 
 			{
 
-				if (!Arc.MapGen.CheckTileset(SentTarget + new Vector2(0f, (float)j), Size, TS))
+				if (!Arc.MapGen.CheckTileset(SentTarget + new Vector2(0f, j), Size, TS))
 
 				{
 
@@ -223,7 +209,7 @@ public class FKCitizen
 
 					{
 
-						closest = SentTarget + new Vector2((float)t, (float)j);
+						closest = SentTarget + new Vector2(t, j);
 
 					}
 
@@ -233,7 +219,7 @@ public class FKCitizen
 
 				{
 
-					closest = SentTarget + new Vector2(0f, (float)j);
+					closest = SentTarget + new Vector2(0f, j);
 
 				}
 
@@ -259,17 +245,13 @@ public class FKCitizen
 
 	{
 
-		bool boolean;
-
-		boolean = true;
-
 		// While FindPath is set, the loop keeps going without yielding, so a path is created in
 		// the same frame it is requested.
 		while (Pathing != null)
 
 		{
 
-			if (Pathing.FindPath == boolean)
+			if (Pathing.FindPath)
 
 			{
 
@@ -302,10 +284,6 @@ public class FKCitizen
 	public virtual void GetDest()
 
 	{
-
-		bool boolean;
-
-		boolean = true;
 
 		if (Dest == -Vector2.one)
 
@@ -365,7 +343,7 @@ public class FKCitizen
 
 			Pathing.Dest = Dest;
 
-			if (AttemptPathing == boolean || PathTimer >= 100)
+			if (AttemptPathing || PathTimer >= 100)
 
 			{
 
@@ -393,15 +371,7 @@ public class FKCitizen
 
 		MovePos = SentPos;
 
-		Vector3 vector;
-
-		vector = MovePos;
-
-		Vector3 vector2;
-
-		vector2 = vector;
-
-		GameObj.transform.position = vector2;
+		GameObj.transform.position = MovePos;
 
 		FKRenderer.sortingOrder = (int)(-MovePos.y);
 

@@ -82,17 +82,11 @@ public class FKEnemy
 
 		Shadow.transform.localScale = new Vector3(FKRenderer.bounds.size.x, FKRenderer.bounds.extents.x, 1f);
 
-		Vector3 vector;
-
 		Vector3 shadowPos = Shadow.transform.localPosition;
 
-		float shadowX = Shadow.transform.localPosition.x + FKRenderer.bounds.extents.x;
+		shadowPos.x += FKRenderer.bounds.extents.x;
 
-		shadowPos.x = shadowX;
-
-		vector = shadowPos;
-
-		Shadow.transform.localPosition = vector;
+		Shadow.transform.localPosition = shadowPos;
 
 		TS = 9;
 
@@ -128,13 +122,9 @@ public class FKEnemy
 
 	{
 
-		bool boolean;
-
-		boolean = true;
-
 		Selected = SentType;
 
-		if (Selected == boolean)
+		if (Selected)
 
 		{
 
@@ -160,15 +150,11 @@ public class FKEnemy
 
 	{
 
-		int range;
+		int range = 0;
 
-		range = 0;
+		Vector2 closest = SentTarget;
 
-		Vector2 closest;
-
-		closest = SentTarget;
-
-		for (; ; )
+		while (true)
 
 		{
 
@@ -176,7 +162,7 @@ public class FKEnemy
 
 			{
 
-				if (!Arc.MapGen.CheckTroopset(SentTarget + new Vector2(0f, (float)j), Size, TS))
+				if (!Arc.MapGen.CheckTroopset(SentTarget + new Vector2(0f, j), Size, TS))
 
 				{
 
@@ -184,7 +170,7 @@ public class FKEnemy
 
 					{
 
-						closest = SentTarget + new Vector2((float)t, (float)j);
+						closest = SentTarget + new Vector2(t, j);
 
 					}
 
@@ -194,7 +180,7 @@ public class FKEnemy
 
 				{
 
-					closest = SentTarget + new Vector2(0f, (float)j);
+					closest = SentTarget + new Vector2(0f, j);
 
 				}
 
@@ -220,29 +206,23 @@ public class FKEnemy
 
 	{
 
-		bool boolean;
-
-		boolean = true;
-
 		while (Pathing != null)
 
 		{
 
-			if (Pathing.FindPath == boolean)
+			if (Pathing.FindPath)
 
 			{
 
 				Pathing.FindPath = false;
 
-				bool tempObstruction;
-
-				tempObstruction = Obstruction;
+				bool tempObstruction = Obstruction;
 
 				// CreatePath's result is stored as Obstruction. A change from true to false sends
 				// the enemy toward the centre of Buildings[0].
 				Obstruction = Pathing.CreatePath(TS);
 
-				if (tempObstruction == boolean && !Obstruction && Arc.BuildCommand.Buildings[0] != null)
+				if (tempObstruction && !Obstruction && Arc.BuildCommand.Buildings[0] != null)
 
 				{
 
@@ -312,15 +292,7 @@ public class FKEnemy
 
 		MovePos = SentPos;
 
-		Vector3 vector;
-
-		vector = MovePos;
-
-		Vector3 vector2;
-
-		vector2 = vector;
-
-		GameObj.transform.position = vector2;
+		GameObj.transform.position = MovePos;
 
 		FKRenderer.sortingOrder = (int)(-MovePos.y);
 
