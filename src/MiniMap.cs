@@ -124,30 +124,27 @@ public class MiniMap : MonoBehaviour
 	/// </summary>
 	public virtual void MapWarning(Vector2 SentPos)
 	{
-		Vector3 vector = new Vector3(
+		Vector3 mapPoint = new Vector3(
 			GameObj.transform.position.x - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents.x + SentPos.x / Arc.MapGen.mapWidth * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x,
 			GameObj.transform.position.y - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents.y + SentPos.y / Arc.MapGen.mapHeight * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.y,
 			1f
 		);
-		GameObject[] array = GameObject.FindGameObjectsWithTag("Warning");
-		if (array.Length == 0)
+		GameObject[] warnings = GameObject.FindGameObjectsWithTag("Warning");
+		if (warnings.Length == 0)
 		{
-			NewWarning(vector);
+			NewWarning(mapPoint);
 		}
 		else
 		{
-			int i = 0;
-			GameObject[] array2 = array;
-			int length = array2.Length;
-			for (; i < length; i++)
+			for (int i = 0; i < warnings.Length; i++)
 			{
 				// Warnings closer than 0.25 world units to the new point count as the same spot.
-				if (Vector2.Distance(array2[i].transform.position, vector) < 0.25f)
+				if (Vector2.Distance(warnings[i].transform.position, mapPoint) < 0.25f)
 				{
 					return;
 				}
 			}
-			NewWarning(vector);
+			NewWarning(mapPoint);
 		}
 	}
 
@@ -172,59 +169,55 @@ public class MiniMap : MonoBehaviour
 	/// </summary>
 	public virtual void MapUpdate()
 	{
-		int i = 0;
-		for (; i < ((Texture)MapTexture).height; i++)
+		for (int y = 0; y < MapTexture.height; y++)
 		{
-			int num = 0;
-			for (; num < ((Texture)MapTexture).width; num++)
+			for (int x = 0; x < MapTexture.width; x++)
 			{
-				Color color = MapColors[Arc.MapGen.Heights[(int)((float)num * MapRatio), (int)((float)i * MapRatio)]];
-				int num2 = 0;
+				Color color = MapColors[Arc.MapGen.Heights[(int)(x * MapRatio), (int)(y * MapRatio)]];
+				int rank = 0;
 				// Scans a window of about one pixel's span of cells, clamped at 0. With MapRatio 2
 				// and pixel 10, cells 19 to 20 are scanned.
-				int num3 = (int)Mathf.Max((float)i * MapRatio - MapRatio / 2f, 0f);
-				int num4 = (int)Mathf.Max((float)num * MapRatio - MapRatio / 2f, 0f);
+				int yMin = (int)Mathf.Max(y * MapRatio - MapRatio / 2f, 0f);
+				int xMin = (int)Mathf.Max(x * MapRatio - MapRatio / 2f, 0f);
 				// Upper bounds are clamped to the map size, and the loops below include them.
-				int num5 = (int)Mathf.Min(num3 + MapRatio / 2f, Arc.MapGen.mapHeight);
-				int num6 = (int)Mathf.Min(num4 + MapRatio / 2f, Arc.MapGen.mapWidth);
-				int j = num3;
-				for (; j <= num5 && num2 != 5; j++)
+				int yMax = (int)Mathf.Min(yMin + MapRatio / 2f, Arc.MapGen.mapHeight);
+				int xMax = (int)Mathf.Min(xMin + MapRatio / 2f, Arc.MapGen.mapWidth);
+				for (int j = yMin; j <= yMax && rank != 5; j++)
 				{
-					int k = num4;
-					for (; k <= num6 && num2 != 5; k++)
+					for (int k = xMin; k <= xMax && rank != 5; k++)
 					{
-						// num2 is the rank of the strongest marker found so far. A higher rank
+						// rank is that of the strongest marker found so far. A higher rank
 						// always wins, and a lower one never replaces it: visible troop 9 beats
 						// tile 5, which beats troop 8, which beats tile 4.
-						if (Arc.MapGen.Troopset[k, j] == 9 && num2 < 5 && Arc.FogMap.Visibility[k, j] == 1)
+						if (Arc.MapGen.Troopset[k, j] == 9 && rank < 5 && Arc.FogMap.Visibility[k, j] == 1)
 						{
-							num2 = 4;
+							rank = 4;
 							color = MapColors[5];
 						}
-						else if (Arc.MapGen.Tileset[k, j] == 5 && num2 < 4)
+						else if (Arc.MapGen.Tileset[k, j] == 5 && rank < 4)
 						{
-							num2 = 3;
+							rank = 3;
 							color = MapColors[6];
 						}
-						else if (Arc.MapGen.Troopset[k, j] == 8 && num2 < 3)
+						else if (Arc.MapGen.Troopset[k, j] == 8 && rank < 3)
 						{
-							num2 = 2;
+							rank = 2;
 							color = MapColors[7];
 						}
-						else if (Arc.MapGen.Tileset[k, j] == 4 && num2 < 2)
+						else if (Arc.MapGen.Tileset[k, j] == 4 && rank < 2)
 						{
-							num2 = 1;
+							rank = 1;
 							color = MapColors[8];
 						}
 					}
 				}
 				// Pixels whose sampled cell has visibility 0 are drawn at half brightness,
 				// overlays included.
-				if (Arc.FogMap.Visibility[(int)((float)num * MapRatio), (int)((float)i * MapRatio)] == 0 && num2 != 5)
+				if (Arc.FogMap.Visibility[(int)(x * MapRatio), (int)(y * MapRatio)] == 0 && rank != 5)
 				{
 					color *= 0.5f;
 				}
-				MapTexture.SetPixel(num, i, color);
+				MapTexture.SetPixel(x, y, color);
 			}
 		}
 		// SetPixel changes reach the GPU only after Apply.
@@ -232,9 +225,8 @@ public class MiniMap : MonoBehaviour
 		GameObj.transform.position = Arc.UICommand.UICam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 1f));
 		// Moves the map by half its size so its top-right corner sits at the screen corner.
 		GameObj.transform.position -= ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents;
-		float num7 = -0.1f;
 		Vector3 vector = GameObj.transform.position;
-		vector.z = num7;
+		vector.z = -0.1f;
 		GameObj.transform.position = vector;
 		// Subtracting a negative z puts the border 0.25 further along z than the map.
 		MapBorder.transform.position = GameObj.transform.position - new Vector3(0f, 0f, -0.25f);
@@ -248,14 +240,14 @@ public class MiniMap : MonoBehaviour
 			Vector3 position = Arc.CameraControl.transform.position;
 			// Half the main camera's visible size in world units, measured from the screen centre
 			// to the top-right corner.
-			Vector3 vector = Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f)) - Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3((float)Screen.width / 2f, (float)Screen.height / 2f, 0f));
+			Vector3 halfView = Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f)) - Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
 			// Each bar is placed at the camera position plus or minus the half-size, scaled into
 			// the map's bounds. The x size is used for both axes, so this assumes the map is
 			// square on screen.
-			TBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3(position.x / Arc.MapGen.mapWidth, (position.y + vector.y) / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
-			BBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3(position.x / Arc.MapGen.mapWidth, (position.y - vector.y) / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
-			RBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3((position.x + vector.x) / Arc.MapGen.mapWidth, position.y / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
-			LBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3((position.x - vector.x) / Arc.MapGen.mapWidth, position.y / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
+			TBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3(position.x / Arc.MapGen.mapWidth, (position.y + halfView.y) / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
+			BBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3(position.x / Arc.MapGen.mapWidth, (position.y - halfView.y) / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
+			RBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3((position.x + halfView.x) / Arc.MapGen.mapWidth, position.y / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
+			LBox.transform.position = GameObj.transform.position - ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents + new Vector3((position.x - halfView.x) / Arc.MapGen.mapWidth, position.y / Arc.MapGen.mapHeight, 0f) * ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
 			// Bar lengths come from the positions just set, so positioning must come before
 			// scaling.
 			TBox.transform.localScale = new Vector2((RBox.transform.position.x - LBox.transform.position.x) / 2f, 0.01f);
@@ -283,13 +275,9 @@ public class MiniMap : MonoBehaviour
 			{
 				// Hit point relative to the map's bottom-left corner, turned into 0..1 fractions
 				// and then into map coordinates.
-				Vector2 vector2 = hit.point - (Vector2)GameObj.transform.position + (Vector2)((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents;
-				float num = vector2.x / ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x;
-				float num2 = vector2.y;
-				Bounds bounds = ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds;
-				Vector3 size = bounds.size;
-				vector2 = new Vector2(num, num2 / size.y);
-				Arc.CameraControl.newPos = new Vector2(vector2.x * Arc.MapGen.mapWidth, vector2.y * Arc.MapGen.mapHeight);
+				Vector2 mapPoint = hit.point - (Vector2)GameObj.transform.position + (Vector2)((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.extents;
+				mapPoint = new Vector2(mapPoint.x / ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.x, mapPoint.y / ((MeshRenderer)GameObj.GetComponent(typeof(MeshRenderer))).bounds.size.y);
+				Arc.CameraControl.newPos = new Vector2(mapPoint.x * Arc.MapGen.mapWidth, mapPoint.y * Arc.MapGen.mapHeight);
 			}
 		}
 		else
