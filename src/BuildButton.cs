@@ -17,7 +17,7 @@ public class BuildButton : MonoBehaviour
 	/// Category buttons pass "Category" as SentCategory; child buttons pass their parent's type,
 	/// which also names the folder their building sprite loads from.
 	/// </summary>
-	public new void Init(string SentType,string SentCategory, GameObject SentParent)
+	public void Init(string SentType,string SentCategory, GameObject SentParent)
 	{
 		BBType = SentType;
 		BBCategory = SentCategory;
@@ -205,7 +205,7 @@ public class BuildButton : MonoBehaviour
 	
 	public virtual void DeselectBuilding(){
 		Arc.BuildCommand.RemoveBlueprint();
-		((BuildButton)transform.parent.GetComponent<BuildButton>()).SelectedChild = null;
+		transform.parent.GetComponent<BuildButton>().SelectedChild = null;
 		
 		((SpriteRenderer)BBSprite.GetComponent(typeof(SpriteRenderer))).color /= 0.8f;
 		

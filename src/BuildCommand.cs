@@ -18,7 +18,7 @@ public class BuildCommand : MonoBehaviour
 	
 	int MaxBuildings = 1000;
 	
-	public new void Init ()
+	public void Init ()
 	{
 		BuildingParent = new GameObject ("BuildingParent");
 		Buildings = new FKBuild[MaxBuildings];

@@ -132,14 +132,14 @@ public class CitizenCommand : MonoBehaviour{
 					FKCitizen Candidate = null;
 					// -1 marks that no idle citizen has been measured yet, so the first one found
 					// always becomes the candidate.
-					float ClosestDict = -1.0f;
+					float ClosestDist = -1.0f;
 					for (int j = 0; j < CurrentPopulation; j++)
 						if (Citizens[j].Work == null)
 							//closer than last
 							//Or no closer citizen found
-							if (Vector2.Distance(Jobs[i].Pos, Citizens[j].Pos) < ClosestDict || ClosestDict == -1.0f)
+							if (Vector2.Distance(Jobs[i].Pos, Citizens[j].Pos) < ClosestDist || ClosestDist == -1.0f)
 							{
-								ClosestDict = Vector2.Distance(Jobs[i].Pos, Citizens[j].Pos);
+								ClosestDist = Vector2.Distance(Jobs[i].Pos, Citizens[j].Pos);
 								Candidate = Citizens[j];
 							}
 					

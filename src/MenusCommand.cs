@@ -6,7 +6,7 @@ public class MenusCommand : MonoBehaviour {
     private MenuButton SelectedButton;
 
     public virtual void Awake() {
-        MenuStructure = gameObject.AddComponent<MenuStructure>() as MenuStructure;
+        MenuStructure = gameObject.AddComponent<MenuStructure>();
     }
 
     public virtual void Update() {

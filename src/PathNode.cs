@@ -54,32 +54,30 @@ public class PathNode {
 	public virtual bool CheckDir(Vector2 SentDir )
 	{
 				
-		bool CurDir = new bool();
-		Vector2 switchnum = SentDir;
+		bool CurDir = false;
 		// Any vector other than the eight unit directions returns false.
-		if(switchnum == new Vector2(1, 0)) CurDir = CR; else
-		if(switchnum == new Vector2(-1, 0)) CurDir = CL; else
-		if(switchnum == new Vector2(0, 1)) CurDir = CU; else
-		if(switchnum == new Vector2(0, -1)) CurDir = CD; else
-		if(switchnum == new Vector2(1, 1)) CurDir = CUR; else
-		if(switchnum == new Vector2(-1, 1)) CurDir = CUL; else
-		if(switchnum == new Vector2(1, -1)) CurDir = CDR; else
-		if(switchnum == new Vector2(-1, -1)) CurDir = CDL;
+		if(SentDir == new Vector2(1, 0)) CurDir = CR; else
+		if(SentDir == new Vector2(-1, 0)) CurDir = CL; else
+		if(SentDir == new Vector2(0, 1)) CurDir = CU; else
+		if(SentDir == new Vector2(0, -1)) CurDir = CD; else
+		if(SentDir == new Vector2(1, 1)) CurDir = CUR; else
+		if(SentDir == new Vector2(-1, 1)) CurDir = CUL; else
+		if(SentDir == new Vector2(1, -1)) CurDir = CDR; else
+		if(SentDir == new Vector2(-1, -1)) CurDir = CDL;
 		
 		return CurDir;
 	}
 	
 	public virtual void SetDir(Vector2 SentDir )
 	{
-		Vector2 SwitchNum = SentDir;
 		// Any vector other than the eight unit directions sets no flag.
-		if(SwitchNum == new Vector2(1, 0)) CR = true; else
-		if(SwitchNum == new Vector2(-1, 0)) CL = true; else
-		if(SwitchNum == new Vector2(0, 1)) CU = true; else
-		if(SwitchNum == new Vector2(0, -1)) CD = true; else
-		if(SwitchNum == new Vector2(1, 1)) CUR = true; else
-		if(SwitchNum == new Vector2(-1, 1)) CUL = true; else
-		if(SwitchNum == new Vector2(1, -1)) CDR = true; else
-		if(SwitchNum == new Vector2(-1, -1)) CDL = true;
+		if(SentDir == new Vector2(1, 0)) CR = true; else
+		if(SentDir == new Vector2(-1, 0)) CL = true; else
+		if(SentDir == new Vector2(0, 1)) CU = true; else
+		if(SentDir == new Vector2(0, -1)) CD = true; else
+		if(SentDir == new Vector2(1, 1)) CUR = true; else
+		if(SentDir == new Vector2(-1, 1)) CUL = true; else
+		if(SentDir == new Vector2(1, -1)) CDR = true; else
+		if(SentDir == new Vector2(-1, -1)) CDL = true;
 	}
 }

@@ -33,7 +33,7 @@ public class Pathing{
 		NewNode(Pos,Dest,null);
 		
 		Vector2 NodeDir = new Vector2();
-		int NodeIndex = new int();
+		int NodeIndex = 0;
 		
 		// Each pass either reaches Dest, runs out of unchecked nodes, or nears MaxNodes; the node
 		// array is fixed and never grows.
@@ -374,10 +374,10 @@ public class Pathing{
 					
 					if(x != 0 || y != 0){
 					
-						Vector2 CheckPoss = SentNode.Pos + new Vector2(x, y);
+						Vector2 CheckPos = SentNode.Pos + new Vector2(x, y);
 						
-						if(Arc.MapGen.ValidPos(CheckPoss)) if(OpenNodes[(int)CheckPoss.x,(int)CheckPoss.y] == null) if(Arc.MapGen.CheckPath(SetType, (int) CheckPoss.x, (int) CheckPoss.y)) if(Vector2.Distance(CheckPoss, SentDest) < LowestWeight || LowestWeight < 0) if(!SentNode.CheckDir(new Vector2(x, y))){
-							LowestWeight = Vector2.Distance(CheckPoss, SentDest);
+						if(Arc.MapGen.ValidPos(CheckPos)) if(OpenNodes[(int)CheckPos.x,(int)CheckPos.y] == null) if(Arc.MapGen.CheckPath(SetType, (int) CheckPos.x, (int) CheckPos.y)) if(Vector2.Distance(CheckPos, SentDest) < LowestWeight || LowestWeight < 0) if(!SentNode.CheckDir(new Vector2(x, y))){
+							LowestWeight = Vector2.Distance(CheckPos, SentDest);
 							NodeDir = new Vector2(x, y);
 						}
 						
