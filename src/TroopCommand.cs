@@ -71,7 +71,6 @@ public class TroopCommand : MonoBehaviour {
 	}
 	
 	public virtual void SelectTroops(Bounds SentArea){
-		bool TRUE = true;
 		bool Selected = false;
 		for(int i = 0; i < CurrentArmy; i++){
 			if(SentArea.Intersects(Troops[i].FKRenderer.bounds)){
@@ -82,7 +81,7 @@ public class TroopCommand : MonoBehaviour {
 		}
 		
 		// A second selection within 0.25 s of the last one selects every troop.
-		if(Selected == TRUE) if(Time.time - ClickTime < 0.25f){
+		if(Selected) if(Time.time - ClickTime < 0.25f){
 			for(int i = 0; i < CurrentArmy; i++){
 				Troops[i].Select(true);
 			}
@@ -91,9 +90,8 @@ public class TroopCommand : MonoBehaviour {
 		ClickTime = Time.time;
 	}
 	public virtual void MoveTroops(Vector2 SentDest){
-		bool TRUE = true;
 		for(int i = 0; i < CurrentArmy; i++){
-			if(Troops[i].Selected == TRUE)
+			if(Troops[i].Selected)
 				Troops[i].SetDest(SentDest);
 		}
 	}
@@ -176,7 +174,6 @@ public class TroopCommand : MonoBehaviour {
 	}
 	
 	public virtual void Update(){
-		bool TRUE = true;
 		
 		if(Arc.GameCommand.CurrentState != GameState.MainMenu){
 			if(Input.GetMouseButtonDown(0) && !Arc.GameCommand.Paused && !Arc.UICommand.hit.collider && !Arc.BuildCommand.PlacingWall && !Arc.MiniMap.hit.collider){
@@ -185,7 +182,7 @@ public class TroopCommand : MonoBehaviour {
 			}
 			// Runs on the press's own frame too, so a click released on the next frame selects
 			// where it was made.
-			if(Input.GetMouseButton(0) && !Arc.GameCommand.Paused && Dragging == TRUE){
+			if(Input.GetMouseButton(0) && !Arc.GameCommand.Paused && Dragging){
 				SelectEndPos = Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1));
 	
 				// Each side is at least 0.1, so a plain click still gives a bounds that can
@@ -198,7 +195,7 @@ public class TroopCommand : MonoBehaviour {
 					SelectionSquare.transform.position = SelectionBounds.center;
 					SelectionSquare.transform.localScale = SelectionBounds.size;
 				}
-			}else if(Input.GetMouseButtonUp(0) && Dragging == TRUE){
+			}else if(Input.GetMouseButtonUp(0) && Dragging){
 				Dragging = false;
 				SelectionSquare.SetActive(false);
 				if(!Arc.GameCommand.Paused)
