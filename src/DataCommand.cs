@@ -46,19 +46,18 @@ public class DataCommand : MonoBehaviour {
 			IsCost = true;
 			SentAmount = Mathf.Abs(SentAmount);
 		}
-		int Switch0 = SentRes;
-		if (Switch0 == 0) {
+		if (SentRes == 0) {
 			ResourcePos = Arc.UICommand.ResourceBar.Wood.ResourceIcon.transform.position;
-		} else if (Switch0 == 1) {
+		} else if (SentRes == 1) {
 			ResourcePos = Arc.UICommand.ResourceBar.Food.ResourceIcon.transform.position;
-		} else if (Switch0 == 2) {
+		} else if (SentRes == 2) {
 			ResourcePos = Arc.UICommand.ResourceBar.Stone.ResourceIcon.transform.position;
 		}
 		int i = 0;
 		while (i < SentAmount) {
 			// Costs load the "Cost" prefab variant. For example, a cost of stone loads
 			// "Prefabs/Particles/ResourceCost2".
-			Arc.DestroyObj(Arc.InstantiateObj((GameObject)Resources.Load("Prefabs/Particles/Resource" + ((IsCost != true) ? "" : "Cost") + SentRes, typeof(GameObject)), ResourcePos), 1.0f);
+			Arc.DestroyObj(Arc.InstantiateObj((GameObject)Resources.Load("Prefabs/Particles/Resource" + (IsCost ? "Cost" : "") + SentRes, typeof(GameObject)), ResourcePos), 1.0f);
 			// The wait spreads the particles over about a quarter second. With 10 units, each wait
 			// is 0.025 s. An amount of 0 never enters the loop, so it never divides by zero.
 			yield return new WaitForSeconds(0.25f / SentAmount);
@@ -73,11 +72,11 @@ public class DataCommand : MonoBehaviour {
 			this.UserFullscreen = PlayerPrefs.GetInt("UserFullscreen");
 			this.UserSound = PlayerPrefs.GetInt("UserSound");
 			this.UserMusic = PlayerPrefs.GetInt("UserMusic");
-			Screen.SetResolution(this.UserResolution.width, this.UserResolution.height, ((this.UserFullscreen != 1) ? false : true));
+			Screen.SetResolution(this.UserResolution.width, this.UserResolution.height, this.UserFullscreen == 1);
 		} else {
 			this.UserResolution.width = Screen.currentResolution.width;
 			this.UserResolution.height = Screen.currentResolution.height;
-			this.UserFullscreen = ((Screen.fullScreen != true) ? 0 : 1);
+			this.UserFullscreen = (Screen.fullScreen ? 1 : 0);
 			this.UserSound = 8;
 			this.UserMusic = 7;
 		}
@@ -97,11 +96,10 @@ public class DataCommand : MonoBehaviour {
 		PlayerPrefs.SetInt("UserFullscreen", this.UserFullscreen);
 		PlayerPrefs.SetInt("UserSound", this.UserSound);
 		PlayerPrefs.SetInt("UserMusic", this.UserMusic);
-		Screen.SetResolution(this.UserResolution.width, this.UserResolution.height, ((this.UserFullscreen != 1) ? false : true));
+		Screen.SetResolution(this.UserResolution.width, this.UserResolution.height, this.UserFullscreen == 1);
 	}
 	public virtual void ChangeOption(string SentOption, int Dir, MenuButton SentParent) {
-		string Switch1 = SentOption;
-		if (Switch1 == "Resolution") {
+		if (SentOption == "Resolution") {
 			// A step that would leave the range is ignored rather than clamped. Fullscreen stays
 			// 0–1, sound and music 0–10, and resolution stays within Screen.resolutions.
 			if (((this.CurrentResolution + Dir) >= 0) && ((this.CurrentResolution + Dir) < Screen.resolutions.Length)) {
@@ -109,17 +107,17 @@ public class DataCommand : MonoBehaviour {
 				this.UserResolution = Screen.resolutions[this.CurrentResolution];
 				SentParent.TextObj.GetComponent<GUIText>().text = this.UserResolution.width + "x" + this.UserResolution.height;
 			}
-		} else if (Switch1 == "Fullscreen") {
+		} else if (SentOption == "Fullscreen") {
 			if (((this.UserFullscreen + Dir) >= 0) && ((this.UserFullscreen + Dir) < 2)) {
 				this.UserFullscreen = this.UserFullscreen + Dir;
-				SentParent.TextObj.GetComponent<GUIText>().text = ((this.UserFullscreen != 1) ? "Windowed" : "Fullscreen");
+				SentParent.TextObj.GetComponent<GUIText>().text = ((this.UserFullscreen == 1) ? "Fullscreen" : "Windowed");
 			}
-		} else if (Switch1 == "Sound") {
+		} else if (SentOption == "Sound") {
 			if (((this.UserSound + Dir) >= 0) && ((this.UserSound + Dir) < 11)) {
 				this.UserSound = this.UserSound + Dir;
 				SentParent.TextObj.GetComponent<GUIText>().text = "" + this.UserSound;
 			}
-		} else if (Switch1 == "Music") {
+		} else if (SentOption == "Music") {
 			if (((this.UserMusic + Dir) >= 0) && ((this.UserMusic + Dir) < 11)) {
 				this.UserMusic = this.UserMusic + Dir;
 				SentParent.TextObj.GetComponent<GUIText>().text = "" + this.UserMusic;
@@ -238,8 +236,8 @@ public class DataCommand : MonoBehaviour {
 		}
 		fileContents = fileContents + "$" + Arc.ScenarioStructure.ScenarioSelected;
 		// Booleans are stored as 1/0 and read back by comparing with 1.
-		fileContents = fileContents + "$" + ((Arc.ScenarioStructure.ScenarioContinued != false) ? 1 : 0);
-		fileContents = fileContents + "$" + ((Arc.BuildCommand.KeepPlaced != false) ? 1 : 0);
+		fileContents = fileContents + "$" + (Arc.ScenarioStructure.ScenarioContinued ? 1 : 0);
+		fileContents = fileContents + "$" + (Arc.BuildCommand.KeepPlaced ? 1 : 0);
 		fileContents = fileContents + "$" + Arc.GameCommand.GameTime;
 		fileContents = fileContents + "$" + Arc.EnemyCommand.AttackTimePeriod;
 		fileContents = fileContents + "$" + Arc.GameCommand.Difficulty;
@@ -262,24 +260,21 @@ public class DataCommand : MonoBehaviour {
 			// citizens, 7 troops, 8 enemy buildings, 9 enemies, 10 scenario, 11 continued flag, 12
 			// keep flag, 13 game time, 14 attack period, 15 difficulty.
 			string[] AllValues = lineInFile.Split('$');
-			string t12 = AllValues[10];
 			// The scenario is selected first because the seed check below reads ScenarioSelected.
-			Arc.ScenarioStructure.SelectScenario(int.Parse(t12));
-			string t13 = AllValues[11];
-			Arc.ScenarioStructure.ScenarioContinued = ((int.Parse(t13) != 1) ? 0 : 1) == 1;
-			string t16 = AllValues[15];
-			Arc.GameCommand.Difficulty = int.Parse(t16);
+			Arc.ScenarioStructure.SelectScenario(int.Parse(AllValues[10]));
+			Arc.ScenarioStructure.ScenarioContinued = int.Parse(AllValues[11]) == 1;
+			Arc.GameCommand.Difficulty = int.Parse(AllValues[15]);
 			// Difficulty 0 turns off both enemy spawning and enemy destruction for the scenario.
 			if (Arc.GameCommand.Difficulty == 0) {
 				Arc.ScenarioStructure.DestroyEnemy = false;
 				Arc.ScenarioStructure.SpawnEnemy = false;
 			}
-			string[] t17 = AllValues[0].Split('/');
-			Arc.CameraControl.newSize = float.Parse(t17[2]);
+			string[] CameraValues = AllValues[0].Split('/');
+			Arc.CameraControl.newSize = float.Parse(CameraValues[2]);
 			// The size is applied to the camera straight away rather than waiting for
 			// CameraControl.
 			Arc.CameraControl.MainCam.orthographicSize = Arc.CameraControl.newSize;
-			Arc.CameraControl.newPos = new Vector2(float.Parse(t17[0]), float.Parse(t17[1]));
+			Arc.CameraControl.newPos = new Vector2(float.Parse(CameraValues[0]), float.Parse(CameraValues[1]));
 			// The saved seed is reused only for scenario 0. Other scenarios build their map
 			// through NewMap without it.
 			if (Arc.ScenarioStructure.ScenarioSelected == 0) {
@@ -290,132 +285,127 @@ public class DataCommand : MonoBehaviour {
 			// The loaded map is built, so later maps take their own seeds again.
 			Arc.MapGen.customSeed = false;
 			// Read after NewMap, which resets the game time and draws a new attack time.
-			string t14 = AllValues[13];
-			Arc.GameCommand.GameTime = float.Parse(t14);
-			string t15 = AllValues[14];
-			Arc.EnemyCommand.AttackTimePeriod = int.Parse(t15);
-			string[] t18 = AllValues[2].Split('/');
-			int t19;
+			Arc.GameCommand.GameTime = float.Parse(AllValues[13]);
+			Arc.EnemyCommand.AttackTimePeriod = int.Parse(AllValues[14]);
+			string[] TreeValues = AllValues[2].Split('/');
+			int TreeIndex;
 			// An empty section splits to {""}, so this check skips parsing when nothing was
 			// written.
-			if (t18[0] != "") {
-				t19 = 0;
-				while ((t19 + 2) < t18.Length) {
+			if (TreeValues[0] != "") {
+				TreeIndex = 0;
+				while ((TreeIndex + 2) < TreeValues.Length) {
 					i = 0;
 					while (i < Arc.MapGen.TreeCount) {
-						if (Arc.MapGen.Trees[i].Pos == new Vector2(int.Parse(t18[t19]), int.Parse(t18[t19 + 1]))) {
+						if (Arc.MapGen.Trees[i].Pos == new Vector2(int.Parse(TreeValues[TreeIndex]), int.Parse(TreeValues[TreeIndex + 1]))) {
 							Arc.MapGen.Trees[i].RemoveObj();
 						}
 						i++;
 					}
-					t19 = t19 + 2;
+					TreeIndex = TreeIndex + 2;
 				}
 			}
-			string[] t20 = AllValues[3].Split('/');
-			int t21;
-			if (t20[0] != "") {
-				t21 = 0;
-				while ((t21 + 2) < t20.Length) {
+			string[] RockValues = AllValues[3].Split('/');
+			int RockIndex;
+			if (RockValues[0] != "") {
+				RockIndex = 0;
+				while ((RockIndex + 2) < RockValues.Length) {
 					i = 0;
 					while (i < Arc.MapGen.RockCount) {
-						if (Arc.MapGen.Rocks[i].Pos == new Vector2(int.Parse(t20[t21]), int.Parse(t20[t21 + 1]))) {
+						if (Arc.MapGen.Rocks[i].Pos == new Vector2(int.Parse(RockValues[RockIndex]), int.Parse(RockValues[RockIndex + 1]))) {
 							Arc.MapGen.Rocks[i].RemoveObj();
 						}
 						i++;
 					}
-					t21 = t21 + 2;
+					RockIndex = RockIndex + 2;
 				}
 			}
-			string[] t22 = AllValues[4].Split('/');
-			GameResources[0] = int.Parse(t22[0]);
-			GameResources[1] = int.Parse(t22[1]);
-			GameResources[2] = int.Parse(t22[2]);
+			string[] ResourceValues = AllValues[4].Split('/');
+			GameResources[0] = int.Parse(ResourceValues[0]);
+			GameResources[1] = int.Parse(ResourceValues[1]);
+			GameResources[2] = int.Parse(ResourceValues[2]);
 			Arc.UICommand.ResourceBar.SetText();
 			// Buildings are restored before citizens because citizens find their home and work
 			// buildings by position. Each building takes 8 fields: x, y, type, category and four
 			// costs.
-			string[] t23 = AllValues[5].Split('/');
-			int[] t24;
-			if (t23[0] != "") {
+			string[] BuildValues = AllValues[5].Split('/');
+			int[] BuildCosts;
+			if (BuildValues[0] != "") {
 				i = 0;
-				while ((i + 8) < t23.Length) {
-					t24 = new int[] {int.Parse(t23[i + 4]), int.Parse(t23[i + 5]), int.Parse(t23[i + 6]), int.Parse(t23[i + 7]),};
-					Arc.BuildCommand.Add(t23[i + 2], t23[i + 3], t24);
+				while ((i + 8) < BuildValues.Length) {
+					BuildCosts = new int[] {int.Parse(BuildValues[i + 4]), int.Parse(BuildValues[i + 5]), int.Parse(BuildValues[i + 6]), int.Parse(BuildValues[i + 7]),};
+					Arc.BuildCommand.Add(BuildValues[i + 2], BuildValues[i + 3], BuildCosts);
 					// Add leaves the new building in CurrentBlueprint. It is positioned here and
 					// then cleared.
-					Arc.BuildCommand.CurrentBlueprint.SetInitPos(int.Parse(t23[i]), int.Parse(t23[i + 1]));
+					Arc.BuildCommand.CurrentBlueprint.SetInitPos(int.Parse(BuildValues[i]), int.Parse(BuildValues[i + 1]));
 					Arc.BuildCommand.CurrentBlueprint = null;
 					i = i + 8;
 				}
 			}
-			string[] t25 = AllValues[6].Split('/');
+			string[] CitizenValues = AllValues[6].Split('/');
 			i = 0;
-			while ((i + 6) < t25.Length) {
-				Vector2 t26 = new Vector2(int.Parse(t25[i + 2]), int.Parse(t25[i + 3]));
-				Vector2 t27 = new Vector2(int.Parse(t25[i + 4]), int.Parse(t25[i + 5]));
-				FKBuild T28 = null;
-				FKBuild T29 = null;
+			while ((i + 6) < CitizenValues.Length) {
+				Vector2 HomePos = new Vector2(int.Parse(CitizenValues[i + 2]), int.Parse(CitizenValues[i + 3]));
+				Vector2 WorkPos = new Vector2(int.Parse(CitizenValues[i + 4]), int.Parse(CitizenValues[i + 5]));
+				FKBuild Home = null;
+				FKBuild Work = null;
 				// -1/-1 marks a citizen with no home or work, matching what SaveToFile writes.
-				if (t26 != -Vector2.one) {
-					int v32;
-					for (v32 = 0; v32 < Arc.BuildCommand.BuildCount; v32++) {
-						if (t26 == Arc.BuildCommand.Buildings[v32].Pos) {
-							T28 = Arc.BuildCommand.Buildings[v32];
+				if (HomePos != -Vector2.one) {
+					int b;
+					for (b = 0; b < Arc.BuildCommand.BuildCount; b++) {
+						if (HomePos == Arc.BuildCommand.Buildings[b].Pos) {
+							Home = Arc.BuildCommand.Buildings[b];
 						}
 					}
 				}
-				if (t27 != -Vector2.one) {
-					int v33;
-					for (v33 = 0; v33 < Arc.BuildCommand.BuildCount; v33++) {
-						if (t27 == Arc.BuildCommand.Buildings[v33].Pos) {
-							T29 = Arc.BuildCommand.Buildings[v33];
+				if (WorkPos != -Vector2.one) {
+					int b;
+					for (b = 0; b < Arc.BuildCommand.BuildCount; b++) {
+						if (WorkPos == Arc.BuildCommand.Buildings[b].Pos) {
+							Work = Arc.BuildCommand.Buildings[b];
 							// Every building at the work position gets its Workers count raised.
-							T29.Workers = T29.Workers + 1;
+							Work.Workers = Work.Workers + 1;
 						}
 					}
 				}
-				Arc.CitizenCommand.Add(T28);
-				if (T29 != null) {
+				Arc.CitizenCommand.Add(Home);
+				if (Work != null) {
 					// The citizen just added is taken to be at index CurrentPopulation - 1. The
 					// troop and enemy loops below use the same rule.
-					Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].AddWork(T29);
-					Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Work = T29;
+					Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].AddWork(Work);
+					Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Work = Work;
 				}
 				Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Dest = -Vector2.one;
-				Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Pos.x = int.Parse(t25[i]);
-				Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Pos.y = int.Parse(t25[i + 1]);
+				Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Pos.x = int.Parse(CitizenValues[i]);
+				Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Pos.y = int.Parse(CitizenValues[i + 1]);
 				// MovePos matches Pos and Dest is -1,-1, so a loaded citizen starts in place.
 				Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].MovePos = Arc.CitizenCommand.Citizens[Arc.CitizenCommand.CurrentPopulation - 1].Pos;
 				i = i + 6;
 			}
-			FKBuild T30 = null;
-			string[] t31 = AllValues[7].Split('/');
+			string[] TroopValues = AllValues[7].Split('/');
 			i = 0;
-			while ((i + 2) < t31.Length) {
-				Arc.TroopCommand.Add(t31[i], T30);
-				Arc.TroopCommand.Troops[Arc.TroopCommand.CurrentArmy - 1].Pos = new Vector2(int.Parse(t31[i + 1]), int.Parse(t31[i + 2]));
+			while ((i + 2) < TroopValues.Length) {
+				Arc.TroopCommand.Add(TroopValues[i], null);
+				Arc.TroopCommand.Troops[Arc.TroopCommand.CurrentArmy - 1].Pos = new Vector2(int.Parse(TroopValues[i + 1]), int.Parse(TroopValues[i + 2]));
 				Arc.TroopCommand.Troops[Arc.TroopCommand.CurrentArmy - 1].MovePos = Arc.TroopCommand.Troops[Arc.TroopCommand.CurrentArmy - 1].Pos;
 				Arc.TroopCommand.Troops[Arc.TroopCommand.CurrentArmy - 1].SetDest(Arc.TroopCommand.Troops[Arc.TroopCommand.CurrentArmy - 1].Pos);
 				i = i + 3;
 			}
-			string t35 = AllValues[12];
-			Arc.BuildCommand.KeepPlaced = ((int.Parse(t35) != 1) ? 0 : 1) == 1;
+			Arc.BuildCommand.KeepPlaced = int.Parse(AllValues[12]) == 1;
 			// A Keep is queued when the save had none placed. It has zero costs.
 			if (Arc.BuildCommand.KeepPlaced != true) {
 				Arc.BuildCommand.Add("Keep", "Keep", new int[4]);
 			}
-			string[] t36 = AllValues[8].Split('/');
+			string[] EnemyBuildValues = AllValues[8].Split('/');
 			i = 0;
-			while ((i + 3) < t36.Length) {
-				Arc.EnemyBuildCommand.Add(new Vector2(int.Parse(t36[i]), int.Parse(t36[i + 1])), t36[i + 2], "Enemy");
+			while ((i + 3) < EnemyBuildValues.Length) {
+				Arc.EnemyBuildCommand.Add(new Vector2(int.Parse(EnemyBuildValues[i]), int.Parse(EnemyBuildValues[i + 1])), EnemyBuildValues[i + 2], "Enemy");
 				i = i + 3;
 			}
-			FKEnemyBuild T37 = null;
-			string[] t38 = AllValues[9].Split('/');
+			string[] EnemyValues = AllValues[9].Split('/');
 			i = 0;
-			while ((i + 2) < t38.Length) {
-				Arc.EnemyCommand.Add(T37);
-				Arc.EnemyCommand.Enemies[Arc.EnemyCommand.CurrentArmy - 1].Pos = new Vector2(int.Parse(t38[i]), int.Parse(t38[i + 1]));
+			while ((i + 2) < EnemyValues.Length) {
+				Arc.EnemyCommand.Add(null);
+				Arc.EnemyCommand.Enemies[Arc.EnemyCommand.CurrentArmy - 1].Pos = new Vector2(int.Parse(EnemyValues[i]), int.Parse(EnemyValues[i + 1]));
 				Arc.EnemyCommand.Enemies[Arc.EnemyCommand.CurrentArmy - 1].MovePos = Arc.EnemyCommand.Enemies[Arc.EnemyCommand.CurrentArmy - 1].Pos;
 				Arc.EnemyCommand.Enemies[Arc.EnemyCommand.CurrentArmy - 1].SetDest(Arc.EnemyCommand.Enemies[Arc.EnemyCommand.CurrentArmy - 1].Pos);
 				i = i + 2;
