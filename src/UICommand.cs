@@ -208,14 +208,10 @@ public class UICommand : MonoBehaviour
 							// point found here is divided by the screen size below; a pixel value
 							// left in place would push the text off screen.
 							HoverText.transform.position = UICam.GetComponent<Camera> ().WorldToScreenPoint (new Vector3 (HoverBox.transform.position.x - HoverBox.transform.localScale.x / 2.0f + 0.05f, HoverBox.transform.position.y, 0));
-							float x = HoverText.transform.position.x / Screen.width;
-							Vector3 v3 = HoverText.transform.position;
-							v3.x = x;
-							HoverText.transform.position = v3;
-							float y = HoverText.transform.position.y / Screen.height;
-							Vector3 v4 = HoverText.transform.position;
-							v4.y = y;
-							HoverText.transform.position = v4;
+							Vector3 TextPos = HoverText.transform.position;
+							TextPos.x /= Screen.width;
+							TextPos.y /= Screen.height;
+							HoverText.transform.position = TextPos;
 						}
 					} else {
 						if (HoverBox) {
@@ -355,14 +351,10 @@ public class UICommand : MonoBehaviour
 						if (HoverBox) {
 							HoverBox.transform.position = new Vector3 (HoverBox.transform.localScale.x / 2.0f, HoverBox.transform.localScale.y / 2.0f, 0) + UICam.GetComponent<Camera> ().ScreenToWorldPoint (new Vector3 (Input.mousePosition.x, Input.mousePosition.y, 1));
 							HoverText.transform.position = UICam.GetComponent<Camera> ().WorldToScreenPoint (new Vector3 (HoverBox.transform.position.x - HoverBox.transform.localScale.x / 2.0f + 0.05f, HoverBox.transform.position.y, 0));
-							float x = HoverText.transform.position.x / Screen.width;
-							Vector3 v3 = HoverText.transform.position;
-							v3.x = x;
-							HoverText.transform.position = v3;
-							float y = HoverText.transform.position.y / Screen.height;
-							Vector3 v4 = HoverText.transform.position;
-							v4.y = y;
-							HoverText.transform.position = v4;
+							Vector3 TextPos = HoverText.transform.position;
+							TextPos.x /= Screen.width;
+							TextPos.y /= Screen.height;
+							HoverText.transform.position = TextPos;
 						}
 					}
 
