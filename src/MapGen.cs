@@ -429,7 +429,7 @@ public class MapGen : MonoBehaviour
                     if (Tileset[ x, y ] != 0) // Only on open Sets!
                     {
                         // Except over cliffs for walls!
-                        if (Tileset[ x, y ] == 6)
+                        if (Tileset[ x, y ] == (int)TerraSetType.Wall)
                         {
                             switch (SetType)
                             {
@@ -466,7 +466,7 @@ public class MapGen : MonoBehaviour
             {
                 if (SetType == (int)TerraSetType.LeftGate || SetType == (int)TerraSetType.RightGate) // If Gates, reset walls to dirt
                 {
-                    if (Tileset[ x, y ] == 6)
+                    if (Tileset[ x, y ] == (int)TerraSetType.Wall)
                     {
                         for (int b = 0; b < Arc.BuildCommand.BuildCount; ++b)
                         {
