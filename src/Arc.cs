@@ -118,8 +118,4 @@ public class Arc : MonoBehaviour
 	{
 		UnityEngine.Object.Destroy(SentObj, SentTime);
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -413,6 +413,4 @@ public class DataCommand : MonoBehaviour {
 			this.Loading = false;
 		}
 	}
-	public virtual void Main() {
-	}
 }

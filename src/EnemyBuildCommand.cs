@@ -65,8 +65,4 @@ public class EnemyBuildCommand : MonoBehaviour
         Buildings[BuildCount - 1] = null;
         BuildCount--;
     }
-
-    virtual public void Main()
-    {
-    }
 }

@@ -288,8 +288,4 @@ public class FogMap : MonoBehaviour
             }
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -576,11 +576,6 @@ public class MapGen : MonoBehaviour
             }
         }
     }
-
-    public virtual void Main()
-    {
-
-    }
 }
 
 [System.Serializable]

@@ -285,8 +285,4 @@ public class MiniMap : MonoBehaviour
 			MapSelection = false;
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

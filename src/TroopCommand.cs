@@ -205,8 +205,4 @@ public class TroopCommand : MonoBehaviour {
 				MoveTroops(Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1)));
 		}
 	}
-	
-	public virtual void Main(){
-		
-	}
 }
