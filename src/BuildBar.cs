@@ -26,19 +26,19 @@ public class BuildBar
 		LabourBuild.transform.parent = BuildBarParent.transform;
 		// Every bar object goes on layer 10, the same layer the sprites and icons use.
 		LabourBuild.layer = 10;
-		Labour = (BuildButton)LabourBuild.AddComponent<BuildButton> ();
+		Labour = LabourBuild.AddComponent<BuildButton> ();
 		
 		//Farming Category Building
 		GameObject FarmingBuild = new GameObject ("Farming Build Button");
 		FarmingBuild.transform.parent = BuildBarParent.transform;
 		FarmingBuild.layer = 10;
-		Farming = (BuildButton)FarmingBuild.AddComponent<BuildButton> ();
+		Farming = FarmingBuild.AddComponent<BuildButton> ();
 		
 		//Defense Category Building
 		GameObject DefenseBuild = new GameObject ("Defense Build Button");
 		DefenseBuild.transform.parent = BuildBarParent.transform;
 		DefenseBuild.layer = 10;
-		Defense = (BuildButton)DefenseBuild.AddComponent<BuildButton> ();
+		Defense = DefenseBuild.AddComponent<BuildButton> ();
 			
 		// Init needs the button's own GameObject as parent, so it runs only after AddComponent has
 		// made each component.
