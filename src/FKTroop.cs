@@ -100,7 +100,7 @@ public class FKTroop
 	/// </summary>
 	public virtual Vector2 GetClosest(Vector2 SentTarget)
 	{
-		int SentSize = 0;
+		int Range = 0;
 		
 		Vector2 FloodPos = SentTarget;
 		
@@ -108,11 +108,11 @@ public class FKTroop
 		{
 			// The inner searches stop as soon as FloodPos is free, so the first free tile found is
 			// kept.
-			for(int i = -SentSize; i < SentSize+1 && Arc.MapGen.CheckTroopset(FloodPos, Size, TS) == false; i++)
+			for(int i = -Range; i < Range+1 && Arc.MapGen.CheckTroopset(FloodPos, Size, TS) == false; i++)
 			{
 				if(Arc.MapGen.CheckTroopset(SentTarget + new Vector2(0, i), Size, TS) == false)
 				{
-					for(int j = -SentSize; j < SentSize+1; j++)
+					for(int j = -Range; j < Range+1; j++)
 					{
 						if(Arc.MapGen.CheckTroopset(FloodPos, Size, TS) == false)
 							FloodPos = SentTarget + new Vector2(j, i);
@@ -124,7 +124,7 @@ public class FKTroop
 				}
 			}
 		
-			SentSize++;
+			Range++;
 		
 			if(Arc.MapGen.CheckTroopset(FloodPos, Size, TS) == true)
 				break;
